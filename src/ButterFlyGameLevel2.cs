@@ -1,0 +1,146 @@
+using DG.Tweening;
+using EduUtils;
+using EduUtils.Common;
+using EduUtils.Common.Logging;
+using EduUtils.Events;
+using EduUtils.Animation;
+using EduUtils.Common.Localization;
+using EduUtils.DRM;
+using EduUtils.DRM.Data.Account;
+using EduUtils.DRM.UI;
+using EduUtils.EdcationEditor;
+using EduUtils.GameUtil;
+using EduUtils.Graphics.Effects.Particles;
+using EduUtils.Interface;
+using EduUtils.Serialization;
+using EduUtils.Sound;
+using EduUtils.Visual;
+using EduUtils.Visual.Spell.SpineSupport;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Level where a paint is picked and then blobs are tapped to colour them, using one random set of
+/// pictures at a time.
+/// </summary>
+public class ButterFlyGameLevel2 : MonoBehaviour
+{
+    public ButterflyLevelManager mainScript;
+
+    public ButterflyPaintSelectable[] paints;
+    public ObjectSequence[] clickableBlobs;
+    public GameObject[] sets;
+
+    Randomizer setRandom;
+
+    private bool canClick = false;
+    private ButterflyPaintSelectable lastSelected;
+
+    public event UnityEngine.Events.UnityAction BadClick;
+    public event UnityEngine.Events.UnityAction EndLevelGood;
+
+    void Start()
+    {
+        setRandom = new Randomizer(sets);
+        putQ();
+
+        foreach (var p in clickableBlobs)
+        {
+            // Hooks only the child shown at start, child 0, the uncoloured blob.
+            p.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += blobClicked;
+        }
+
+        foreach (var p in paints)
+        {
+            p.gameObject.AddComponent<PaintMouseEvent>().MouseEvent += paintClick;
+        }
+    }
+
+    void paintClick(ButterflyPaintSelectable target, MouseEventType type)
+    {
+        if (type == MouseEventType.MouseUp && canClick)
+        {
+            foreach (var p in paints)
+            {
+                p.selected = false;
+            }
+
+            mainScript.sManager.Play(mainScript.clickFXClip);
+
+            // Tapping the selected paint again clears the selection.
+            if (target != lastSelected)
+            {
+                target.selected = true;
+                lastSelected = target;
+            }
+            else
+            {
+                lastSelected = null;
+            }
+        }
+    }
+
+    void blobClicked(GameObject targetGO, MouseEventType type)
+    {
+        if (type == MouseEventType.MouseUp && canClick && lastSelected != null)
+        {
+            ObjectSequence targetOS = targetGO.transform.parent.gameObject.GetComponent<ObjectSequence>();
+            // Child index is the last drawn set plus one, since child 0 is the uncoloured state.
+            if (lastSelected.name == targetOS.children[setRandom.randomRule.getLastBlock() + 1].name)
+            {
+                Debug.Log("Good click");
+                mainScript.sManager.Play(mainScript.fillFXClip);
+                targetOS.setCurrentChildIndex(setRandom.randomRule.getLastBlock() + 1);
+
+                bool allBlobsColored = true;
+
+                foreach (var p in clickableBlobs)
+                {
+                    // Finishes only when no blob is left at child 0.
+                    if (p.CurrentChildIndex == 0)
+                        allBlobsColored = false;
+                }
+
+                if (allBlobsColored)
+                {
+                    Debug.Log("All blobs colored!");
+                    if(EndLevelGood != null)
+                    {
+                        EndLevelGood.Invoke();
+                    }
+                }
+            }
+            else
+            {
+                if(BadClick != null)
+                    BadClick.Invoke();
+            }
+        }
+    }
+
+    void putQ()
+    {
+        foreach (var p in clickableBlobs)
+        {
+            p.setCurrentChildIndex(0);
+        }
+
+        foreach (var p in sets)
+        {
+            p.SetActive(false);
+        }
+
+        foreach (var p in paints)
+        {
+            p.selected = false;
+        }
+        // Picks the set without repeats; the level starts only once, from Start.
+        sets[setRandom.getRandom()].SetActive(true);
+
+        canClick = true;
+
+        lastSelected = null;
+
+    }
+}
