@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using EduUtils.Debugging;
 using UnityEngine;
-using EduUtils.Data;
 using EduUtils.Common;
 using EduUtils.Events;
 using EduUtils.Visual;

@@ -6,7 +6,6 @@ using EduUtils.Visual;
 using EduUtils.Sound;
 
 using DG.Tweening;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Panda game: collect bamboo as it drifts by, then feed hungry pandas before their bars empty.

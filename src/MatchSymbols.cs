@@ -1,24 +1,13 @@
 using DG.Tweening;
 using EduUtils;
 using EduUtils.Common;
-using EduUtils.Common.Logging;
 using EduUtils.Events;
-using EduUtils.Animation;
-using EduUtils.Common.Localization;
-using EduUtils.DRM;
-using EduUtils.DRM.Data.Account;
-using EduUtils.DRM.UI;
-using EduUtils.EdcationEditor;
 using EduUtils.GameUtil;
-using EduUtils.Graphics.Effects.Particles;
 using EduUtils.Interface;
-using EduUtils.Serialization;
 using EduUtils.Sound;
 using EduUtils.Visual;
-using EduUtils.Visual.Spell.SpineSupport;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Each of four form types appears four times in a set; the player must tap all copies of the

@@ -8,7 +8,6 @@ using EduUtils.Sound;
 
 using DG.Tweening;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Climbing game: each tap moves the character across one rope and drops it to the next, two target

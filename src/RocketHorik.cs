@@ -8,7 +8,6 @@ using EduUtils.Sound;
 
 using DG.Tweening;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Rocket game: power-ups add jumps, reaching "final" wins, any other collision loses.
