@@ -289,8 +289,8 @@ public class ChuChuSylabels : MainGameScript {
         trainButton.red.SetActive(true);
         yield return new WaitForSeconds(2);
 
-        // asked is already raised by putQ, so with <= one more round is played than toAsk.
-        if (asked <= toAsk)
+        // asked is already raised by putQ, so the game ends once toAsk rounds are played.
+        if (asked < toAsk)
         {
             putQ();
         }

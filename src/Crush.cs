@@ -357,9 +357,7 @@ public class Crush : EduUtils.Interface.MainGameScript
                     candy.transform.parent = grid[candy.position.x][candy.position.y].transform;
                     candy.isFalling = true;
                     CrushCandyElement temp = candy;
-                    // This uses world-space DOBlendableMoveBy with a local offset, unlike the
-                    // LocalMoveBy used for new candies.
-                    candy.transform.DOBlendableMoveBy((Vector3.zero - candy.transform.localPosition), timeCalc.calcTime(candy.transform.localPosition, Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { doneFall(temp); });
+                    candy.transform.DOBlendableLocalMoveBy((Vector3.zero - candy.transform.localPosition), timeCalc.calcTime(candy.transform.localPosition, Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { doneFall(temp); });
                 }
             }
             if (candy.isFalling) hasMove = true;
@@ -793,8 +791,8 @@ public class Crush : EduUtils.Interface.MainGameScript
                 Debug.Log("GOOD CLICK");
                 sManager.Play(matchFXClip);
                 numberClicked.selected = false;
-                // A card that matched stays selectable and stays subscribed, so it can be clicked
-                // and placed again.
+                // A card that matched can't be selected again, so each card is placed once.
+                numberClicked.Selectable = false;
                 numberClicked.transform.position = shelfs[shelfIndex].transform.position;
                 level2Score++;
 

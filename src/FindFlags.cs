@@ -8,7 +8,6 @@ using EduUtils.Visual;
 using EduUtils.Sound;
 
 using DG.Tweening;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Memory game: flags are shown, hidden behind curtains, then shown again with one new flag to
@@ -144,9 +143,9 @@ public class FindFlags : MainGameScript {
 				goodFlag = Instantiate(flagPrefab,Vector3.zero,Quaternion.identity);
 				goodFlag.GetComponent<ObjectSequence>().setCurrentChildIndex(rndFlag.getRandom()-1);
 				goodFlag.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(GoodFlagClicked);
-				Vector3 newPos = flagPositions[currentFlagPositionsIndex].elements[goodFlagIndex].transform.position;
+				Vector3 goodFlagPos = flagPositions[currentFlagPositionsIndex].elements[goodFlagIndex].transform.position;
 	
-				goodFlag.transform.DOMove(newPos,0.2f).SetEase(Ease.Linear);
+				goodFlag.transform.DOMove(goodFlagPos,0.2f).SetEase(Ease.Linear);
 				sManager.Play(moveFXClip);
 				yield return new WaitForSeconds(0.4f);
 			}

@@ -1,25 +1,14 @@
 using DG.Tweening;
 using EduUtils;
 using EduUtils.Common;
-using EduUtils.Common.Logging;
 using EduUtils.Events;
-using EduUtils.Animation;
-using EduUtils.Common.Localization;
-using EduUtils.DRM;
-using EduUtils.DRM.Data.Account;
-using EduUtils.DRM.UI;
-using EduUtils.EdcationEditor;
 using EduUtils.GameUtil;
-using EduUtils.Graphics.Effects.Particles;
 using EduUtils.Interface;
-using EduUtils.Serialization;
 using EduUtils.Sound;
 using EduUtils.Visual;
-using EduUtils.Visual.Spell.SpineSupport;
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections.Generic;
 
 
@@ -321,9 +310,9 @@ public class MakeFruitJuice : MainGameScript
 		// Only one fruit can be held at a time, and a wrong fruit costs a life once per round.
 		if (type == MouseEventType.MouseUp && canClick && !isFruitClicked && !clickedFruits.Contains(target))
 		{
-            // Fruits match on the text before '-', while openings match on the text before '_'.
-            string clickedFruitName = target.GetComponent<ObjectSequence>().CurrentChild.name.Split('-')[0];
-            string goodFruitName = fruits[goodFruitIndex].GetComponent<ObjectSequence>().CurrentChild.name.Split('-')[0];
+            // Fruits match on the text before '_', as the openings do.
+            string clickedFruitName = target.GetComponent<ObjectSequence>().CurrentChild.name.Split('_')[0];
+            string goodFruitName = fruits[goodFruitIndex].GetComponent<ObjectSequence>().CurrentChild.name.Split('_')[0];
 
 			if (clickedFruitName == goodFruitName)
 			{

@@ -259,15 +259,14 @@ public class ReduceCandies : MainGameScript
 	
 	bool IsEmptyColumn( int j )
 	{
-		bool _result = false;
+		bool _result = true;
 		
-		// Reports the column as empty when any column to its left has an empty bottom cell; column
-		// j itself is not inspected, and j = 0 always gives false.
-		for( int i = j-1 ; i >= 0 ; i-- )
+		// The column is empty when none of its cells holds a candy.
+		for( int i = 0 ; i < grid.rows ; i++ )
 		{
-			if( grid[ grid.rows - 1 ][ i ].transform.childCount == 0 )
+			if( grid[ i ][ j ].transform.childCount > 0 )
 			{
-				_result = true;
+				_result = false;
 				break;
 			}
 		}

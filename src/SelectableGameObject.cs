@@ -50,7 +50,7 @@ public class SelectableGameObject : MonoBehaviour
 
     private void attachedSequence_CurrentChildChanged(ObjectSequence objectSequence, uint index)
     {
-        target = objectSequence.gameObject;
+        target = objectSequence.CurrentChild;
     }
 
     private void showTargetRendererWarning()
