@@ -35,11 +35,11 @@ namespace UnityEngine {
 			frame++;
 			Time.time = frame * Time.fixedDeltaTime;
 			Input.NewFrame();
+			foreach (Component c in LiveComponents())
+				if (!c.started && c.live && !c.destroyed) { c.started = true; Call(c, "Start", null); }
 			Broadcast("FixedUpdate");
 			RunCoroutines(Wait.Fixed);
 			Physics2D.Step();
-			foreach (Component c in LiveComponents())
-				if (!c.started && c.live && !c.destroyed) { c.started = true; Call(c, "Start", null); }
 			Broadcast("Update");
 			RunInvokes();
 			RunCoroutines(Wait.Frame);
