@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using EduUtils.Common;
+using EduUtils.GameUtil;
+using EduUtils.Visual;
 
 /// <summary>
 /// Builds a scene the way the engine loads one: objects are made under inactive roots, their fields are set, and
@@ -68,6 +70,40 @@ public static class Kit {
 		cam.orthographicSize = size;
 		go.AddComponent<EDUCam>();
 		return cam;
+	}
+
+	public static LifeHUD HudWithLives(int n){
+		GameObject hud = Obj("lifeHUD", null, -8, 4.3f);
+		for(int i = 0; i < n; i++)
+			Sprite(Obj("life", hud.transform, 0.7f * i, 0));
+		LifeHUD lives = Add<LifeHUD>(hud);
+		lives.lifes = n;
+		return lives;
+	}
+
+	public static ParticleSystemCleaner CleanerPrefab(string name, float seconds){
+		GameObject effect = Prefab(name);
+		Add<ParticleSystem>(effect).duration = seconds;
+		return Add<ParticleSystemCleaner>(effect);
+	}
+
+	public static ObjectSequence Looks(GameObject go, string name, int n, int order){
+		for(int i = 0; i < n; i++)
+			Sprite(Obj(name + i, go.transform), order);
+		return Add<ObjectSequence>(go);
+	}
+
+	public static GridRep Grid(string name, Transform parent, int rows, int cols, float size, float x, float y, bool colliders){
+		GameObject grid = Obj(name, parent, x, y);
+		for(int i = 0; i < rows; i++){
+			GameObject row = Obj("row" + i, grid.transform, 0, (rows - 1) * size / 2 - i * size);
+			for(int j = 0; j < cols; j++){
+				GameObject cell = Obj("cell" + j, row.transform, j * size - (cols - 1) * size / 2, 0);
+				if(colliders)
+					Box(cell, size, size);
+			}
+		}
+		return Add<GridRep>(grid);
 	}
 
 	public static void Activate(){

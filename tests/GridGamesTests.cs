@@ -47,7 +47,6 @@ public class GridGamesTests {
 	[Fact]
 	public void CrushWins(){
 		Player p = new Player("Crush");
-		System.AppDomain.CurrentDomain.ProcessExit += (a, b) => {}; p.Echo = l => System.IO.File.AppendAllText("/tmp/s7-Crush.log", l + "\n");
 		GridRep grid = p.Find("grid").GetComponent<GridRep>();
 		while(!p.Lines.Any(l => l.EndsWith("ACTIVATE LEVEL 2")) && p.Result == null && p.Time < 120){
 			p.Do("wait 0.3");
@@ -56,14 +55,14 @@ public class GridGamesTests {
 			for(int r = 0; r < grid.rows; r++)
 				for(int c = 0; c < grid.cols; c++){
 					CrushCandyElement candy = In<CrushCandyElement>(grid, r, c);
-					settled &= candy != null && !candy.isFalling && !candy.isBlocking;
-					if(candy != null && !candy.isFalling)
+					bool still = candy != null && !candy.isFalling && !candy.isBlocking;
+					settled &= still;
+					if(still)
 						Assert.True(candy.transform.localPosition.magnitude < 0.01f, candy + " off its cell");
 					types[r, c] = candy != null && candy.matchable ? candy.type : -1 - r * 10 - c;
 				}
 			int[] move = settled ? Swap(types) : null;
 			if(move != null){
-				p.Echo(p.Time + " SWAP " + string.Join(",", move));
 				Click(p, grid[move[0]][move[1]].transform.position);
 				Click(p, grid[move[2]][move[3]].transform.position);
 			}
@@ -149,7 +148,6 @@ public class GridGamesTests {
 	[Fact]
 	public void GatherBottlesWins(){
 		Player p = new Player("GatherBottles");
-		System.AppDomain.CurrentDomain.ProcessExit += (a, b) => {}; p.Echo = l => System.IO.File.AppendAllText("/tmp/s7-GatherBottles.log", l + "\n");
 		GridRep grid = p.Find("grid").GetComponent<GridRep>();
 		Transform horik = p.Find("horik").transform;
 		while(p.Result == null && p.Time < 60){
@@ -163,7 +161,6 @@ public class GridGamesTests {
 	[Fact]
 	public void GatherBottlesLosesALifeOnAnObstacle(){
 		Player p = new Player("GatherBottles");
-		System.AppDomain.CurrentDomain.ProcessExit += (a, b) => {}; p.Echo = l => System.IO.File.AppendAllText("/tmp/s7-GatherBottles.log", l + "\n");
 		p.Do("wait 0.1");
 		Transform horik = p.Find("horik").transform, start = horik.parent;
 		Walk(p, Route(p.Find("grid").GetComponent<GridRep>(), horik, cell => cell.Cast<Transform>().Any(t => t.name.EndsWith("(Clone)"))));
@@ -177,7 +174,6 @@ public class GridGamesTests {
 	[Fact]
 	public void GoldMinerWins(){
 		Player p = new Player("GoldMiner");
-		System.AppDomain.CurrentDomain.ProcessExit += (a, b) => {}; p.Echo = l => System.IO.File.AppendAllText("/tmp/s7-GoldMiner.log", l + "\n");
 		GoldMinerHook hook = p.Find("pivot").GetComponent<GoldMinerHook>();
 		while(p.Result == null && p.Time < 90){
 			p.Do("wait 0.1");
@@ -198,7 +194,6 @@ public class GridGamesTests {
 	[Fact]
 	public void FlowerPetalGameWins(){
 		Player p = new Player("FlowerPetalGame");
-		System.AppDomain.CurrentDomain.ProcessExit += (a, b) => {}; p.Echo = l => System.IO.File.AppendAllText("/tmp/s7-FlowerPetalGame.log", l + "\n");
 		int shots = 0;
 		while(p.Result == null && p.Time < 60){
 			string shot = p.Lines.Where(l => l.Contains("Shooting:")).Skip(shots).FirstOrDefault();

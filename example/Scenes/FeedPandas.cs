@@ -43,13 +43,4 @@ static partial class Scenes {
 			game.collectedBamboos[i] = Add<ObjectSequence>(slot);
 		}
 	}
-
-	static LifeHUD HudWithLives(int n){
-		GameObject hud = Obj("lifeHUD", null, -8, 4.3f);
-		for(int i = 0; i < n; i++)
-			Sprite(Obj("life", hud.transform, 0.7f * i, 0));
-		LifeHUD lives = Add<LifeHUD>(hud);
-		lives.lifes = n;
-		return lives;
-	}
 }

@@ -49,10 +49,4 @@ static partial class Scenes {
 			random.effects[i].duration = 1;
 		}
 	}
-
-	static ParticleSystemCleaner CleanerPrefab(string name, float seconds){
-		GameObject effect = Prefab(name);
-		Add<ParticleSystem>(effect).duration = seconds;
-		return Add<ParticleSystemCleaner>(effect);
-	}
 }

@@ -33,7 +33,7 @@ static partial class Scenes {
 				GameObject bottle = Obj("bottle", level.transform);
 				bottle.transform.position = game.grid[cells[l][2 * k]][cells[l][2 * k + 1]].transform.position;
 				Box(bottle, 0.8f, 0.8f, true);
-				Looks(Obj("bottles", bottle.transform), "bottle", 3, 1);
+				Looks(Obj("looks", bottle.transform), "look", 3, 1);
 				Looks(Obj("symbols", bottle.transform), "symbol", 20, 2);
 				BottleController controller = Add<BottleController>(bottle);
 				controller.xCoord = cells[l][2 * k];
@@ -53,24 +53,5 @@ static partial class Scenes {
 		Looks(Obj("symbols", game.randomObjectPrefabs[2].transform), "symbol", 20, 2);
 		game.pickupEffectPrefab = CleanerPrefab("pickupEffect", 0.5f);
 		game.goodEffectPrefab = CleanerPrefab("goodEffect", 1);
-	}
-
-	static ObjectSequence Looks(GameObject go, string name, int n, int order){
-		for(int i = 0; i < n; i++)
-			Sprite(Obj(name + i, go.transform), order);
-		return Add<ObjectSequence>(go);
-	}
-
-	static GridRep Grid(string name, Transform parent, int rows, int cols, float size, float x, float y, bool colliders){
-		GameObject grid = Obj(name, parent, x, y);
-		for(int i = 0; i < rows; i++){
-			GameObject row = Obj("row" + i, grid.transform, 0, (rows - 1) * size / 2 - i * size);
-			for(int j = 0; j < cols; j++){
-				GameObject cell = Obj("cell" + j, row.transform, j * size - (cols - 1) * size / 2, 0);
-				if(colliders)
-					Box(cell, size, size);
-			}
-		}
-		return Add<GridRep>(grid);
 	}
 }

@@ -16,7 +16,7 @@ static partial class Scenes {
 		GameObject miner = Obj("miner", null, 0, 4.2f);
 		Sprite(miner);
 		game.character = Add<Animator>(miner);
-		game.badZone = Box(Obj("badZone", null, 0, 3.5f), 6, 3, true);
+		game.badZone = Box(Obj("badZone", null, 0, 2.75f), 8, 4, true);
 		game.upperLimit = Obj("upperLimit", null, 7.5f, 1.5f).transform;
 		game.lowerLimit = Obj("lowerLimit", null, -7.5f, -4.3f).transform;
 		GameObject bar = Obj("progressBar", null, 5, 4.5f);
