@@ -67,7 +67,6 @@ static partial class Scenes {
 			game.decorationPrefabs[i] = Prefab(decorations[i] + "Decoration");
 			Sprite(game.decorationPrefabs[i], 2);
 			Box(game.decorationPrefabs[i], 0.8f, 0.8f);
-			Add<Rigidbody2D>(game.decorationPrefabs[i]).isKinematic = true;
 		}
 		game.level2Button = Obj("ok", level2.transform, 7.5f, -4);
 		Sprite(game.level2Button);
