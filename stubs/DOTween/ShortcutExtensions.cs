@@ -6,27 +6,27 @@ namespace DG.Tweening
 {
 	public static class ShortcutExtensions
 	{
-		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
 		{
 			return To(target, duration, () => target.position, v => target.position = v, endValue, true, true);
 		}
 
-		public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOMoveX(this Transform target, float endValue, float duration)
 		{
 			return To(target, duration, () => target.position, v => target.position = v, new Vector3(endValue, 0, 0), true, false);
 		}
 
-		public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOMoveY(this Transform target, float endValue, float duration)
 		{
 			return To(target, duration, () => target.position, v => target.position = v, new Vector3(0, endValue, 0), false, true);
 		}
 
-		public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
 		{
 			return To(target, duration, () => target.localPosition, v => target.localPosition = v, new Vector3(endValue, 0, 0), true, false);
 		}
 
-		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
 		{
 			return To(target, duration, () => target.localPosition, v => target.localPosition = v, new Vector3(0, endValue, 0), false, true);
 		}
@@ -41,7 +41,7 @@ namespace DG.Tweening
 			return To(target, duration, () => target.localScale, v => target.localScale = v, new Vector3(endValue, 0, 0), true, false);
 		}
 
-		public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
+		public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
 		{
 			return By(target, duration, byValue, v => target.localPosition += v);
 		}

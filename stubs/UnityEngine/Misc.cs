@@ -25,14 +25,11 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
+		Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9, KeypadEnter = 271,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, Mouse1, Mouse2
+		LeftShift = 304
 	}
 
 	public static class Input {
@@ -70,13 +67,11 @@ namespace UnityEngine {
 		}
 
 		public static Vector3 mousePosition => mouse;
-		public static bool GetMouseButton(int button) => buttons[button];
 		public static bool GetMouseButtonDown(int button) => downs[button];
 		public static bool GetMouseButtonUp(int button) => ups[button];
-		static int Button(KeyCode k) => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? k - KeyCode.Mouse0 : -1;
-		public static bool GetKey(KeyCode key) => Button(key) >= 0 ? buttons[Button(key)] : keys.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => Button(key) >= 0 ? downs[Button(key)] : keysDown.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => Button(key) >= 0 ? ups[Button(key)] : keysUp.Contains(key);
+		public static bool GetKey(KeyCode key) => keys.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 	}
 
 	public class Camera : Behaviour {

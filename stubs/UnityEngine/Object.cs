@@ -28,15 +28,11 @@ namespace UnityEngine {
 		public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
 		public static void Destroy(Object obj) => Engine.DestroyLater(obj, 0);
-		public static void Destroy(Object obj, float t) => Engine.DestroyLater(obj, t);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, Vector3.zero, Quaternion.identity);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, false, Vector3.zero, Quaternion.identity);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, true, position, rotation);
 
-		public static T FindObjectOfType<T>() where T : Object { T[] all = FindObjectsOfType<T>(); return all.Length > 0 ? all[0] : null; }
 		public static T[] FindObjectsOfType<T>() where T : Object {
 			var list = new List<T>();
 			foreach (GameObject g in Engine.ActiveObjects())
@@ -45,7 +41,7 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation) {
+		static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation) {
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original is Component oc ? oc.go : (GameObject)original;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -54,16 +50,10 @@ namespace UnityEngine {
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, c.GetType(), map);
 			copy.objName = src.objName + "(Clone)";
 			Transform t = copy.transform, st = src.transform;
-			if (parent == null) {
-				Engine.roots.Add(copy);
-				t.lp = placed ? position : st.position;
-				t.la = placed ? rotation.angle : st.worldAngle;
-				if (!placed) t.ls = st.lossyScale;
-			} else {
-				t.par = parent;
-				parent.kids.Add(t);
-				if (placed) { t.position = position; t.rotation = rotation; }
-			}
+			Engine.roots.Add(copy);
+			t.lp = placed ? position : st.position;
+			t.la = placed ? rotation.angle : st.worldAngle;
+			if (!placed) t.ls = st.lossyScale;
 			if (copy.activeInHierarchy) Engine.ActivateTree(copy);
 			return original is Component ? (Object)map[original] : copy;
 		}
@@ -149,7 +139,6 @@ namespace UnityEngine {
 			if (root) Engine.roots.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !destroyed && (transform.par is null || transform.par.go.activeInHierarchy);
 
@@ -188,11 +177,6 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 		public T GetComponentInChildren<T>(bool includeInactive = false) { T[] all = GetComponentsInChildren<T>(includeInactive); return all.Length > 0 ? all[0] : default; }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) {
-			var list = new List<Component>();
-			Collect(this, type, includeInactive, list);
-			return list.Count > 0 ? list[0] : null;
-		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
 			var list = new List<Component>();
 			Collect(this, typeof(T), includeInactive, list);
@@ -207,10 +191,6 @@ namespace UnityEngine {
 			for (Transform t = transform; t != null; t = t.par) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
 			return default;
 		}
-		public Component GetComponentInParent(Type type) {
-			for (Transform t = transform; t != null; t = t.par) { Component c = t.go.GetComponent(type); if (c != null) return c; }
-			return null;
-		}
 	}
 
 	public class Component : Object {
@@ -220,12 +200,9 @@ namespace UnityEngine {
 		public Transform transform => go?.transform;
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
 	}
 
 	public class Behaviour : Component {
@@ -240,7 +217,6 @@ namespace UnityEngine {
 		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
-		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			if (!go.activeInHierarchy) {
@@ -253,9 +229,6 @@ namespace UnityEngine {
 			return co;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCo(routine); }
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (Coroutine c in Engine.coroutines.ToArray()) if (c.owner == (object)this && c.routine == routine) Engine.StopCo(c);
-		}
 		public void StopAllCoroutines() {
 			foreach (Coroutine c in Engine.coroutines.ToArray()) if (c.owner == (object)this) Engine.StopCo(c);
 		}

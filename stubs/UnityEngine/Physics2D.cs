@@ -36,8 +36,7 @@ namespace UnityEngine {
 			Vector2 c = Center, s = Size;
 			float cx = c.x * k.x, cy = c.y * k.y, hx = Math.Abs(s.x * k.x) / 2, hy = Math.Abs(s.y * k.y) / 2;
 			float x = p.x + cx * cos - cy * sin, y = p.y + cx * sin + cy * cos;
-			bool round = this is CircleCollider2D;
-			float ex = round ? hx : hx * Math.Abs(cos) + hy * Math.Abs(sin), ey = round ? hy : hx * Math.Abs(sin) + hy * Math.Abs(cos);
+			float ex = hx * Math.Abs(cos) + hy * Math.Abs(sin), ey = hx * Math.Abs(sin) + hy * Math.Abs(cos);
 			min = new Vector2(x - ex, y - ey);
 			max = new Vector2(x + ex, y + ey);
 		}
@@ -59,11 +58,6 @@ namespace UnityEngine {
 	public class BoxCollider2D : Collider2D {
 		public Vector2 size = Vector2.one;
 		internal override Vector2 Size => size;
-	}
-
-	public class CircleCollider2D : Collider2D {
-		public float radius = 0.5f;
-		internal override Vector2 Size => new Vector2(radius * 2, radius * 2);
 	}
 
 	public class PolygonCollider2D : Collider2D {
@@ -112,11 +106,6 @@ namespace UnityEngine {
 		internal const float Reach = 0.01f, Gap = 1e-4f, Gravity = -9.81f;
 		static List<(Collider2D a, Collider2D b)> triggers = new List<(Collider2D, Collider2D)>(), contacts = new List<(Collider2D, Collider2D)>();
 		static GameObject hovered;
-
-		public static Collider2D OverlapPoint(Vector2 point) {
-			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>()) if (c.OverlapPoint(point)) return c;
-			return null;
-		}
 
 		public static Collider2D[] OverlapPointAll(Vector2 point) => Array.FindAll(Object.FindObjectsOfType<Collider2D>(), c => c.OverlapPoint(point));
 

@@ -25,9 +25,7 @@ namespace UnityEngine {
 	public class Sprite : Object { }
 
 	public class Animator : Behaviour {
-		public string state;
-
-		public void Play(string stateName, int layer = -1) { state = stateName; }
+		public void Play(string stateName, int layer = -1) { }
 	}
 
 	public class ParticleSystem : Component {

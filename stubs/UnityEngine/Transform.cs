@@ -13,7 +13,6 @@ namespace UnityEngine {
 		internal Transform() { }
 
 		public Transform parent { get => par; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if (p is not null && p.destroyed) p = null;
 			if (p == (object)par || destroyed) return;
@@ -34,7 +33,6 @@ namespace UnityEngine {
 		}
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-		public Transform root { get { Transform t = this; while (t.par is not null) t = t.par; return t; } }
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];
 		public Transform Find(string n) {
@@ -55,7 +53,6 @@ namespace UnityEngine {
 			set => lp = par is null ? value : par.InverseTransformPoint(value);
 		}
 		internal float worldAngle => par is null ? la : par.worldAngle + la;
-		public Quaternion localRotation { get => Quaternion.Euler(0, 0, la); set => la = value.angle; }
 		public Quaternion rotation { get => Quaternion.Euler(0, 0, worldAngle); set => la = value.angle - (par is null ? 0 : par.worldAngle); }
 		public Vector3 localEulerAngles { get => new Vector3(0, 0, Mathf.Repeat360(la)); set => la = value.z; }
 		public Vector3 eulerAngles { get => new Vector3(0, 0, Mathf.Repeat360(worldAngle)); set => la = value.z - (par is null ? 0 : par.worldAngle); }
