@@ -66,7 +66,6 @@ public static class Kit {
 		GameObject go = Obj("Main Camera", null, x, y);
 		go.transform.position = new Vector3(x, y, -10);
 		Camera cam = go.AddComponent<Camera>();
-		cam.orthographic = true;
 		cam.orthographicSize = size;
 		go.AddComponent<EDUCam>();
 		return cam;

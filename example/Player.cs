@@ -16,7 +16,7 @@ public class Player {
 
 	public List<string> Lines = new List<string>();
 	public string Result;
-	public Action<string> Echo;
+	Action<string> echo;
 	float resultTime;
 
 	public static IEnumerable<string> Games {
@@ -27,7 +27,7 @@ public class Player {
 		MethodInfo build = typeof(Scenes).GetMethod(game, BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
 		if(build == null)
 			throw new ArgumentException("unknown game: " + game);
-		Echo = echo;
+		this.echo = echo;
 		Engine.Reset();
 		Engine.Log = Logged;
 		UnityEngine.Random.InitState(seed);
@@ -42,15 +42,14 @@ public class Player {
 	void Logged(string text){
 		string line = Time.ToString("0.00", CultureInfo.InvariantCulture) + " " + text;
 		Lines.Add(line);
-		if(Echo != null)
-			Echo(line);
+		Print(line);
 		if(Result == null && text.StartsWith("GAME OVER: ")){
 			Result = text.Substring("GAME OVER: ".Length);
 			resultTime = Time;
 		}
 	}
 
-	public void Run(float seconds){
+	void Run(float seconds){
 		for(int frames = Mathf.RoundToInt(seconds / Step); frames > 0 && !Done; frames--)
 			Engine.Frame();
 	}
@@ -129,8 +128,8 @@ public class Player {
 	}
 
 	void Print(string line){
-		if(Echo != null)
-			Echo(line);
+		if(echo != null)
+			echo(line);
 	}
 
 	bool Point(string[] args){
@@ -153,7 +152,7 @@ public class Player {
 		return true;
 	}
 
-	public static IEnumerable<string> Show(){
+	static IEnumerable<string> Show(){
 		foreach(GameObject go in Objects()){
 			SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
 			ObjectSequence sequence = go.GetComponent<ObjectSequence>();

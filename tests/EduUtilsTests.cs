@@ -145,7 +145,6 @@ public class EduUtilsTests {
 		GameObject camObj = new GameObject("Main Camera");
 		camObj.transform.position = new Vector3(0, 0, -10);
 		Camera cam = camObj.AddComponent<Camera>();
-		cam.orthographic = true;
 		cam.orthographicSize = 5;
 		camObj.AddComponent<EDUCam>();
 		List<string> log = new List<string>();

@@ -92,10 +92,7 @@ namespace DG.Tweening
 
 		void Tick()
 		{
-			if (this == null)
-				Engine.LateTick -= Tick;
-			else
-				DOTween.Tick(this);
+			DOTween.Tick(this);
 		}
 
 		void OnDestroy()

@@ -13,7 +13,7 @@ namespace UnityEngine {
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<(Object obj, float time)> doomed = new List<(Object, float)>();
+		static readonly List<Object> doomed = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		internal static int frame;
 		const float Eps = 1e-4f;
@@ -46,9 +46,8 @@ namespace UnityEngine {
 			Broadcast("LateUpdate");
 			LateTick?.Invoke();
 			RunCoroutines(Wait.EndOfFrame);
-			var due = doomed.FindAll(d => d.time <= Time.time + Eps);
-			doomed.RemoveAll(d => d.time <= Time.time + Eps);
-			foreach (var d in due) DestroyNow(d.obj);
+			foreach (Object d in doomed.ToArray()) DestroyNow(d);
+			doomed.Clear();
 		}
 
 		internal static void Send(GameObject go, string message, object arg) {
@@ -138,9 +137,9 @@ namespace UnityEngine {
 			else if (!b.en && b.live) { b.live = false; Call(b, "OnDisable", null); }
 		}
 
-		internal static void DestroyLater(Object obj, float t) {
+		internal static void DestroyLater(Object obj) {
 			if (obj is null || obj.destroyed) return;
-			doomed.Add((obj, Time.time + t));
+			doomed.Add(obj);
 		}
 		internal static void DestroyNow(Object obj) {
 			if (obj is null || obj.destroyed) return;
@@ -187,34 +186,23 @@ namespace UnityEngine {
 			}
 		}
 
-		internal enum Wait { Frame, Seconds, EndOfFrame, Fixed, Routine }
+		internal enum Wait { Frame, Seconds, EndOfFrame, Fixed }
 
 		internal static void Step(Coroutine co) {
-			while (true) {
-				bool more;
-				try { more = co.routine.MoveNext(); }
-				catch (Exception ex) { Log("Exception: " + ex); more = false; }
-				if (co.done) return;
-				if (!more) {
-					co.done = true;
-					coroutines.Remove(co);
-					if (co.waiter != null && !co.waiter.done) { Coroutine w = co.waiter; co.waiter = null; Step(w); }
-					return;
-				}
-				object y = co.routine.Current;
-				co.frame = frame;
-				if (y is IEnumerator e) y = co.owner.StartCoroutine(e);
-				if (y is Coroutine sub) {
-					if (sub.done) continue;
-					sub.waiter = co;
-					co.wait = Wait.Routine;
-				}
-				else if (y is WaitForSeconds ws) { co.wait = Wait.Seconds; co.until = Time.time + ws.seconds; }
-				else if (y is WaitForEndOfFrame) co.wait = Wait.EndOfFrame;
-				else if (y is WaitForFixedUpdate) co.wait = Wait.Fixed;
-				else co.wait = Wait.Frame;
+			bool more;
+			try { more = co.routine.MoveNext(); }
+			catch (Exception ex) { Log("Exception: " + ex); more = false; }
+			if (co.done) return;
+			if (!more) {
+				StopCo(co);
 				return;
 			}
+			object y = co.routine.Current;
+			co.frame = frame;
+			if (y is WaitForSeconds ws) { co.wait = Wait.Seconds; co.until = Time.time + ws.seconds; }
+			else if (y is WaitForEndOfFrame) co.wait = Wait.EndOfFrame;
+			else if (y is WaitForFixedUpdate) co.wait = Wait.Fixed;
+			else co.wait = Wait.Frame;
 		}
 		internal static void StopCo(Coroutine co) {
 			co.done = true;
@@ -246,7 +234,6 @@ namespace UnityEngine {
 		internal float until;
 		internal int frame;
 		internal bool done;
-		internal Coroutine waiter;
 	}
 	public sealed class WaitForSeconds : YieldInstruction {
 		internal float seconds;

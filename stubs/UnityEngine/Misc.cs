@@ -76,7 +76,6 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		static readonly List<Camera> all = new List<Camera>();
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		public Camera() { all.Add(this); }

@@ -27,7 +27,7 @@ namespace UnityEngine {
 		public override int GetHashCode() => id;
 		public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
-		public static void Destroy(Object obj) => Engine.DestroyLater(obj, 0);
+		public static void Destroy(Object obj) => Engine.DestroyLater(obj);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, false, Vector3.zero, Quaternion.identity);

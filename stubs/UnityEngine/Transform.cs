@@ -36,14 +36,8 @@ namespace UnityEngine {
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];
 		public Transform Find(string n) {
-			Transform t = this;
-			foreach (string part in n.Split('/')) {
-				Transform found = null;
-				foreach (Transform k in t.kids) if (k.go.objName == part) { found = k; break; }
-				if (found == null) return null;
-				t = found;
-			}
-			return t;
+			foreach (Transform k in kids) if (k.go.objName == n) return k;
+			return null;
 		}
 		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 

@@ -69,7 +69,7 @@ namespace EduUtils.Events
 			foreach (Collider2D collider in Physics2D.OverlapPointAll(point))
 			{
 				GameObject candidate = collider.gameObject;
-				if (!collider.enabled || candidate.GetComponent<MouseEventReceiver>() == null)
+				if (candidate.GetComponent<MouseEventReceiver>() == null)
 					continue;
 				SpriteRenderer renderer = candidate.GetComponentInChildren<SpriteRenderer>();
 				int order = renderer != null ? renderer.sortingOrder : 0;

@@ -7,8 +7,8 @@ namespace EduUtils.Visual
 	/// </summary>
 	public class TimeCalculator
 	{
-		public float distance;
-		public float seconds;
+		float distance;
+		float seconds;
 
 		public TimeCalculator(float distance, float seconds = 1)
 		{
