@@ -102,7 +102,7 @@ public class BrarilinCrushElement : CrushCandyElement
             // Unparenting lets the tool leave the board and follow world-space paths.
             this.transform.parent = null;
             ShortcutExtensions.DOMove(transform, new Vector3(0, -3.65f), 0.7f);
-            ShortcutExtensions.DOPath(transform, paths[type - 4], 2, PathType.CatmullRom, PathMode.TopDown2D).OnComplete(doneMove);
+            ShortcutExtensions.DOPath(transform, paths[type - 4], 2, PathType.CatmullRom, PathMode.TopDown2D).SetDelay(0.7f).OnComplete(doneMove);
             return true;
         }
         return false;

@@ -198,6 +198,7 @@ public class CakeBuilder : MainGameScript {
                     sManager.Play(goodFXClip);
                     Instantiate(circleDownEffectPrefab, cakeCircles[currentCircleToClick].transform.position, Quaternion.identity).ParticleSystemDone += CircleDownEffectDone;
                 }else{
+                    canClick = false;
                     Debug.Log("FIRST PART DONE");
                     sManager.Play(goodFXClip);
                     Instantiate(goodEffectPrefab, cakeCircles[currentCircleToClick].transform.position, Quaternion.identity).ParticleSystemDone += GoodEffectDone;

@@ -328,7 +328,7 @@ public class ChuChuSylabels : MainGameScript {
 
     private IEnumerator doFly(ObjectSequence crystal, GameObject wagon)
     {
-        Vector3 pos = new Vector3(wagon.transform.position.x, 4.32f, wagon.transform.position.y);
+        Vector3 pos = new Vector3(wagon.transform.position.x, 4.32f, wagon.transform.position.z);
         crystal.transform.DOMove(pos, 1).SetEase(Ease.Linear);
         yield return new WaitForSeconds(1f);
         crystal.CurrentChild.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground1";

@@ -323,6 +323,8 @@ public class GatherBottles : MainGameScript
             {
                 Debug.Log("GOOD OBJECT");
                 sManager.Play(boopFXClip);
+                // A bottle is counted once, so it stops listening while it flies to the box.
+                trigger.TriggerEntered -= BottleEntered;
                 float time = timeCalc.calcTime(trigger.transform.position, boxTransform.position);
                 Vector3 position = new Vector3(boxTransform.position.x - 0.5f, boxTransform.position.y + 1f, boxTransform.position.z);
 

@@ -297,7 +297,7 @@ public class GoldMiner : MainGameScript {
     /// Controls the main logic of the game: Putting more questions, catch the items, detect good and bad item collected, etc.
     /// </summary>
     void Update () {
-        if(canClick)
+        if(canClick && hook.isRotating)
         {
             // Put in update instead of trigger event
             if (Input.GetKeyDown(KeyCode.Space) || Input.GetMouseButtonDown(0))

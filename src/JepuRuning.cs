@@ -121,8 +121,10 @@ public class JepuRuning : MainGameScript
             collectedFireBalls[currentCollectedFireBallIndex].SetActive(false);
             currentCollectedFireBallIndex--;
             curIce.GetComponent<BoxCollider2D>().enabled = false;
-            // Kinematic keeps physics from moving the runner while it stands breathing fire.
+            // Kinematic with no velocity keeps physics from moving the runner while it stands
+            // breathing fire.
             horik.gameObject.GetComponent<Rigidbody2D>().isKinematic = true;
+            body.velocity = Vector2.zero;
             horikFireBreath.SetActive(true);
             this.sManager.Play(fireFXClip);
             // curIce must be an entry of iceBlocks; otherwise IndexOf returns -1 and the lookup

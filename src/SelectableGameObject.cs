@@ -20,6 +20,7 @@ public class SelectableGameObject : MonoBehaviour
     private GameObject oldTarget;
     private bool oldSelectedValue;
 
+    [SerializeField]
     private GameObject selectionGameObject;
 
 
@@ -122,9 +123,8 @@ public class SelectableGameObject : MonoBehaviour
 
                     selectionGameObject.AddComponent<_2dxFX_Color>()._Color = selectionHighlightColor;
                     selectionGameObject.GetComponent<_2dxFX_Color>().CallUpdate();
-                    selectionGameObject.transform.localScale = new Vector3(selectionScaleSize, selectionScaleSize, selectionScaleSize);
-
                     selectionGameObject.transform.parent = target.transform;
+                    selectionGameObject.transform.localScale = new Vector3(selectionScaleSize, selectionScaleSize, selectionScaleSize);
                     
                 }else
                 {

@@ -192,6 +192,16 @@ public class GridGamesTests {
 	}
 
 	[Fact]
+	public void GoldMinerHookTakesNoClickWhileOut(){
+		Player p = new Player("GoldMiner");
+		GoldMinerHook hook = p.Find("pivot").GetComponent<GoldMinerHook>();
+		while(!(hook.isComingBack && hook.hookTarget.childCount == 0) && p.Time < 60)
+			p.Do(hook.isRotating ? "key Space" : "wait 0.1");
+		p.Do("key Space");
+		Assert.False(hook.isShooting);
+	}
+
+	[Fact]
 	public void FlowerPetalGameWins(){
 		Player p = new Player("FlowerPetalGame");
 		int shots = 0;

@@ -111,6 +111,8 @@ public class PickingGamesTests {
 				p.Do("wait 2.9");
 			}
 		}
+		p.Do("click " + game.creams[int.Parse(Asked(p, "currentCreamToClick: "))].name);
+		Assert.DoesNotContain(p.Lines, l => l.Contains("Exception: "));
 		p.Do("wait 1.2");
 		p.Do("point cherry");
 		p.Do("down");

@@ -16,12 +16,15 @@ public class SelectableGameObjectTests {
 			new GameObject("picture" + i).AddComponent<SpriteRenderer>().transform.SetParent(card.transform, false);
 		ObjectSequence sequence = card.AddComponent<ObjectSequence>();
 		SelectableGameObject selectable = card.AddComponent<SelectableGameObject>();
+		card.transform.localScale = new Vector3(2, 2, 1);
 		card.SetActive(true);
 		Engine.Frame();
 		sequence.setCurrentChildIndex(1);
 		selectable.selected = true;
 		Engine.Frame();
-		Assert.Equal("SelectionGameObject", card.transform.GetChild(1).GetChild(0).name);
+		Transform selection = card.transform.GetChild(1).GetChild(0);
+		Assert.Equal("SelectionGameObject", selection.name);
+		Assert.Equal(2.2f, selection.lossyScale.x, 3);
 		Assert.Empty(lines);
 	}
 }
