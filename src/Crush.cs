@@ -646,7 +646,8 @@ public class Crush : EduUtils.Interface.MainGameScript
         {
             List<CrushCandyElement> matchesCandies = new List<CrushCandyElement>();
             matchesCandies = getElements(element.position, direction);
-            matchesCandies.Add(element);
+            if (!matchesCandies.Contains(element))
+                matchesCandies.Add(element);
             if (isMatch(matchesCandies))
             {
                 matches.AddRange(matchesCandies);

@@ -385,6 +385,9 @@ public class ReduceCandies : MainGameScript
 	/// </summary>
 	IEnumerator DestroyCandyInBag( GameObject candy , float waitTime )
 	{
+		// The candy goes to the bag of the level it was taken in, even when it lands after the
+		// level has changed.
+		int level = currentLevel;
 		yield return new WaitForSeconds( waitTime );
 		
 		Destroy( candy );
@@ -393,9 +396,9 @@ public class ReduceCandies : MainGameScript
 		Instantiate( candyEffectPrefab , new Vector3(Level1BagTop.position.x, Level1BagTop.position.y - 1.5f , Level1BagTop.position.z  ), Quaternion.identity );
 		
 		// increment bag
-		bagMeters[ currentLevel ].transform.localScale = new Vector3( bagMeters[ currentLevel ].transform.localScale.x  , bagMeters[ currentLevel ].transform.localScale.y + 0.008f , bagMeters[ currentLevel ].transform.localScale.z );
-		if( bagMeters[ currentLevel ].transform.localScale.y > 1.02f )
-			bagMeters[ currentLevel ].transform.localScale = new Vector3( bagMeters[ currentLevel ].transform.localScale.x  , 1.02f , bagMeters[ currentLevel ].transform.localScale.z );
+		bagMeters[ level ].transform.localScale = new Vector3( bagMeters[ level ].transform.localScale.x  , bagMeters[ level ].transform.localScale.y + 0.008f , bagMeters[ level ].transform.localScale.z );
+		if( bagMeters[ level ].transform.localScale.y > 1.02f )
+			bagMeters[ level ].transform.localScale = new Vector3( bagMeters[ level ].transform.localScale.x  , 1.02f , bagMeters[ level ].transform.localScale.z );
 	}
 	
 	/// <summary>

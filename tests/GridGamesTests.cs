@@ -46,11 +46,11 @@ public class GridGamesTests {
 
 	[Fact]
 	public void CrushWins(){
-		Player p = new Player("Crush");
+		Player p = new Player("Crush", 10);
 		GridRep grid = p.Find("grid").GetComponent<GridRep>();
 		while(!p.Lines.Any(l => l.EndsWith("ACTIVATE LEVEL 2")) && p.Result == null && p.Time < 120){
 			p.Do("wait 0.3");
-			int[,] types = new int[grid.rows, grid.cols];
+			int[,] types = new int[grid.rows, grid.cols], gone = new int[grid.rows, grid.cols];
 			bool settled = true;
 			for(int r = 0; r < grid.rows; r++)
 				for(int c = 0; c < grid.cols; c++){
@@ -60,7 +60,12 @@ public class GridGamesTests {
 					if(still)
 						Assert.True(candy.transform.localPosition.magnitude < 0.01f, candy + " off its cell");
 					types[r, c] = candy != null && candy.matchable ? candy.type : -1 - r * 10 - c;
+					gone[r, c] = candy != null && candy.isBlocking ? candy.type : -1 - r * 10 - c;
 				}
+			// Candies explode only in lines of three or more.
+			for(int r = 0; r < grid.rows; r++)
+				for(int c = 0; c < grid.cols; c++)
+					Assert.True(gone[r, c] < 0 || Line(gone, r, c), "a candy out of line exploded");
 			int[] move = settled ? Swap(types) : null;
 			if(move != null){
 				Click(p, grid[move[0]][move[1]].transform.position);
@@ -87,12 +92,19 @@ public class GridGamesTests {
 	public void ReduceCandiesWins(){
 		Player p = new Player("ReduceCandies");
 		GridRep grid = p.Find("grid").GetComponent<GridRep>();
+		Transform meter2 = p.Find("ReduceCandies").GetComponent<ReduceCandies>().bagMeters[1].transform;
+		bool level2 = false;
 		while(p.Result == null && p.Time < 60){
 			// A column comes in every 3 s (5 s on level 2): take a group low down just before the next one.
 			Transform first = In<Transform>(grid, 0, 0);
 			while(p.Result == null && In<Transform>(grid, 0, 0) == first)
 				p.Do("wait 0.02");
-			p.Do(p.Lines.Any(l => l.EndsWith("LEVEL 1 COMPLETE")) ? "wait 4.9" : "wait 2.9");
+			bool second = p.Lines.Any(l => l.EndsWith("LEVEL 1 COMPLETE"));
+			p.Do(second ? "wait 4.9" : "wait 2.9");
+			// Candies taken on level 1 land in its bag, so level 2's bag starts as the scene sets it.
+			if(second && !level2)
+				Assert.Equal(0.9f, meter2.localScale.y, 3);
+			level2 = second;
 			Transform group = null;
 			for(int r = grid.rows - 1; r >= 0 && group == null; r--)
 				for(int c = 0; c < grid.cols && group == null; c++){
