@@ -240,14 +240,14 @@ public class Crush : EduUtils.Interface.MainGameScript
                 {
                     // A new candy starts in the same cell of the hidden grid; Update sees that
                     // parent and drops it into the visible cell.
-                    CrushCandyElement crush = GameObject.Instantiate<CrushCandyElement>(generator.getElement());
-                    crush.target = new GridPoint(i, j);
-                    crush.DOPause();
-                    crush.position = new GridPoint(i, j);
-                    crush.transform.parent = invisibleGrid[i][j].transform;
-                    crush.transform.localPosition = Vector3.zero;
-                    this.candyElements.Add(crush);
-                    crush.name = "candy" + candyElements.Count;
+                    CrushCandyElement newCandy = GameObject.Instantiate<CrushCandyElement>(generator.getElement());
+                    newCandy.target = new GridPoint(i, j);
+                    newCandy.DOPause();
+                    newCandy.position = new GridPoint(i, j);
+                    newCandy.transform.parent = invisibleGrid[i][j].transform;
+                    newCandy.transform.localPosition = Vector3.zero;
+                    this.candyElements.Add(newCandy);
+                    newCandy.name = "candy" + candyElements.Count;
                 }
             }
     }
@@ -269,10 +269,9 @@ public class Crush : EduUtils.Interface.MainGameScript
                 candy.isFalling = true;
                 candy.transform.parent = grid[candy.target.x][candy.target.y].transform;
                 candy.position = candy.target;
-                CrushCandyElement temp = candy as CrushCandyElement;
                 // The candy is already the child of its visible cell, so moving it by minus its
                 // local position brings it to the cell centre.
-                candy.transform.DOBlendableLocalMoveBy((Vector3.zero - candy.transform.localPosition), timeCalc.calcTime(candy.transform.localPosition,Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { doneFall(temp); });
+                candy.transform.DOBlendableLocalMoveBy((Vector3.zero - candy.transform.localPosition), timeCalc.calcTime(candy.transform.localPosition,Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { doneFall(candy); });
             }
             else if (!hasAnim && checkHasValidMoves(candy))
             {
@@ -356,8 +355,7 @@ public class Crush : EduUtils.Interface.MainGameScript
                     candy.position = candy.target;
                     candy.transform.parent = grid[candy.position.x][candy.position.y].transform;
                     candy.isFalling = true;
-                    CrushCandyElement temp = candy;
-                    candy.transform.DOBlendableLocalMoveBy((Vector3.zero - candy.transform.localPosition), timeCalc.calcTime(candy.transform.localPosition, Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { doneFall(temp); });
+                    candy.transform.DOBlendableLocalMoveBy((Vector3.zero - candy.transform.localPosition), timeCalc.calcTime(candy.transform.localPosition, Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { doneFall(candy); });
                 }
             }
             if (candy.isFalling) hasMove = true;
@@ -507,8 +505,8 @@ public class Crush : EduUtils.Interface.MainGameScript
     /// </summary>
     private List<CrushCandyElement> getElements(GridPoint position, CheckDirection direction)
     {
-        List<CrushCandyElement> _candyElements = new List<CrushCandyElement>();
-        GridPoint cand = position;
+        List<CrushCandyElement> elements = new List<CrushCandyElement>();
+        GridPoint lastCell = position;
         if (direction == CheckDirection.UP)
         {
             for (int i = 1; i <= 2; i++)
@@ -517,13 +515,13 @@ public class Crush : EduUtils.Interface.MainGameScript
 
                 // The edge check is made on the last cell reached, so if row 1 has a cell above
                 // but row 0 does not, only one step is taken.
-                if (grid.hasAbove(cand))
+                if (grid.hasAbove(lastCell))
                 {
                     if (hasCandy(matcher))
                     {
-                        _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                        elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                     }
-                    cand = matcher;
+                    lastCell = matcher;
                 }
             }
         }
@@ -533,13 +531,13 @@ public class Crush : EduUtils.Interface.MainGameScript
             for (int i = 1; i <= 2; i++)
             {
                 GridPoint matcher = new GridPoint(position.x + i, position.y);
-                if (grid.hasBelow(cand))
+                if (grid.hasBelow(lastCell))
                 {
                     if (hasCandy(matcher))
                     {
-                        _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                        elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                     }
-                    cand = matcher;
+                    lastCell = matcher;
                 }
             }
         }
@@ -549,13 +547,13 @@ public class Crush : EduUtils.Interface.MainGameScript
             for (int i = 1; i <= 2; i++)
             {
                 GridPoint matcher = new GridPoint(position.x, position.y - i);
-                if (grid.hasToLeft(cand))
+                if (grid.hasToLeft(lastCell))
                 {
                     if (hasCandy(matcher))
                     {
-                        _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                        elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                     }
-                    cand = matcher;
+                    lastCell = matcher;
                 }
             }
         }
@@ -565,13 +563,13 @@ public class Crush : EduUtils.Interface.MainGameScript
             for (int i = 1; i <= 2; i++)
             {
                 GridPoint matcher = new GridPoint(position.x, position.y + i);
-                if (grid.hasToRight(cand))
+                if (grid.hasToRight(lastCell))
                 {
                     if (hasCandy(matcher))
                     {
-                        _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                        elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                     }
-                    cand = matcher;
+                    lastCell = matcher;
                 }
             }
         }
@@ -583,7 +581,7 @@ public class Crush : EduUtils.Interface.MainGameScript
                 GridPoint matcher = new GridPoint(position.x - 1, position.y);
                 if (hasCandy(matcher))
                 {
-                    _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                    elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                 }
             }
             if (grid.hasBelow(position))
@@ -591,7 +589,7 @@ public class Crush : EduUtils.Interface.MainGameScript
                 GridPoint matcher = new GridPoint(position.x + 1, position.y);
                 if (hasCandy(matcher))
                 {
-                    _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                    elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                 }
             }
         }
@@ -603,7 +601,7 @@ public class Crush : EduUtils.Interface.MainGameScript
                 GridPoint matcher = new GridPoint(position.x, position.y - 1);
                 if (hasCandy(matcher))
                 {
-                    _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                    elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                 }
             }
             if (grid.hasToRight(position))
@@ -611,12 +609,12 @@ public class Crush : EduUtils.Interface.MainGameScript
                 GridPoint matcher = new GridPoint(position.x, position.y + 1);
                 if (hasCandy(matcher))
                 {
-                    _candyElements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
+                    elements.Add(grid[matcher.x][matcher.y].GetComponentInChildren<CrushCandyElement>());
                 }
             }
         }
 
-        return _candyElements;
+        return elements;
     }
 
     private bool isMatch(List<CrushCandyElement> elements)
@@ -644,8 +642,7 @@ public class Crush : EduUtils.Interface.MainGameScript
         List<CrushCandyElement> matches = new List<CrushCandyElement>();
         foreach (CheckDirection direction in System.Enum.GetValues(typeof(CheckDirection)))
         {
-            List<CrushCandyElement> matchesCandies = new List<CrushCandyElement>();
-            matchesCandies = getElements(element.position, direction);
+            List<CrushCandyElement> matchesCandies = getElements(element.position, direction);
             if (!matchesCandies.Contains(element))
                 matchesCandies.Add(element);
             if (isMatch(matchesCandies))
@@ -709,14 +706,14 @@ public class Crush : EduUtils.Interface.MainGameScript
         // randoms holds four, so four number cards are expected.
         Randomizer numberRandomizer = new Randomizer(1, numbers[0].children.Length);
 
-        int cacheNumber;
-        int cacheNumberCount = 0;
+        int childIndex;
+        int seqIndex = 0;
         foreach (ObjectSequence seq in numbers)
         {
-            cacheNumber = numberRandomizer.getRandom(false) - 1;
-            seq.setCurrentChildIndex(cacheNumber);
-            randoms[cacheNumberCount] = cacheNumber;
-            cacheNumberCount++;
+            childIndex = numberRandomizer.getRandom(false) - 1;
+            seq.setCurrentChildIndex(childIndex);
+            randoms[seqIndex] = childIndex;
+            seqIndex++;
             seq.gameObject.GetOrAddComponent<SelectableMouseEvent>().MouseEvent += NumberClicked;
         }
 
