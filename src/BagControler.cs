@@ -9,9 +9,9 @@ public class BagControler : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 mouseTransform = EDUCam.Instance.attachedCamera.ScreenToWorldPoint(Input.mousePosition);
+        Vector3 mouseWorldPosition = EDUCam.Instance.attachedCamera.ScreenToWorldPoint(Input.mousePosition);
         // Z is flattened so the 2D look-at uses only X and Y.
-        mouseTransform.z = 0;
-        transform.LookAt2D(mouseTransform);
+        mouseWorldPosition.z = 0;
+        transform.LookAt2D(mouseWorldPosition);
     }
 }

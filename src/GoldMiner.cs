@@ -208,7 +208,7 @@ public class GoldMiner : MainGameScript {
         }
        
         // E.g. 4 good items gives 0.25 per catch.
-        proggresBarrIncreaseAmount = 1f / (float)totalGoods;
+        proggresBarrIncreaseAmount = 1f / totalGoods;
         
 
         blackScreen.DOColor(new Color(1, 1, 1, 0), 0.5f).SetEase(Ease.Linear);
@@ -246,18 +246,18 @@ public class GoldMiner : MainGameScript {
     {
         // Blocks putQ from placing the next item until this one has a valid spot.
         canPlaceNext = false;
-        bool overlapping= false;
+        bool spotFound= false;
         // The flag is true when the spot is acceptable; the loop retries random spots until one
         // is.
-        while (!overlapping)
+        while (!spotFound)
         {
-            overlapping = true;
+            spotFound = true;
             Vector3 newPos = new Vector3(UnityEngine.Random.Range(lowerLimit.position.x, upperLimit.position.x), UnityEngine.Random.Range(lowerLimit.position.y, upperLimit.position.y));
             item.transform.position = newPos;
             // Spots beyond the rope's reach are rejected without waiting for physics.
             if (Vector3.Distance(newPos, hook.transform.position) > hook.maxHookDistance)
             {
-                overlapping = false;
+                spotFound = false;
             }
             else
             {
@@ -265,11 +265,11 @@ public class GoldMiner : MainGameScript {
                 yield return new WaitForFixedUpdate();
                 if (itemCollider.IsTouching(badZone))
                 {
-                    overlapping = false;
+                    spotFound = false;
                 }
                 else
                 {
-                    overlapping = !isOverlapping(itemCollider);
+                    spotFound = !isOverlapping(itemCollider);
                 }
             }
         }

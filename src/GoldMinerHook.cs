@@ -62,20 +62,20 @@ public class GoldMinerHook : ColliderEventSystem
             hook.GetChild(0).transform.setLocal2DRotation(0);
             hook.GetChild(1).transform.setLocal2DRotation(0);
          
-            Vector3 rotation = rope.localScale;
+            Vector3 ropeScale = rope.localScale;
             {
                 if (hookTarget.childCount == 0)
                 {
-                    rotation.y -= relativeRopeGrowSpeed * Time.deltaTime;
+                    ropeScale.y -= relativeRopeGrowSpeed * Time.deltaTime;
                 }else
                 {
                     GoldMinerItem item = hookTarget.GetChild(0).gameObject.GetComponent<GoldMinerItem>();
                     // A held item slows retraction by speedModif, e.g. 2 halves the speed.
-                    rotation.y -= relativeRopeGrowSpeed/ item.speedModif * Time.deltaTime;
+                    ropeScale.y -= relativeRopeGrowSpeed/ item.speedModif * Time.deltaTime;
                 }
                
             }
-            rope.localScale = rotation;
+            rope.localScale = ropeScale;
             hook.position = ropeEnd.position;
 
         }else
@@ -94,12 +94,12 @@ public class GoldMinerHook : ColliderEventSystem
         // Stops growing past maxHookDistance and starts coming back.
         if(Vector3.Distance(ropeEnd.position,transform.position) <=maxHookDistance)
         {
-            Vector3 rotation = rope.localScale;
+            Vector3 ropeScale = rope.localScale;
             {
-                rotation.y += relativeRopeGrowSpeed * Time.deltaTime;
+                ropeScale.y += relativeRopeGrowSpeed * Time.deltaTime;
 
             }
-            rope.localScale = rotation;
+            rope.localScale = ropeScale;
             hook.position = ropeEnd.position;
             // Opens the claws while descending; other states close them to 0.
             hook.GetChild(0).transform.setLocal2DRotation(-45);

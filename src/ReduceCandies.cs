@@ -154,7 +154,7 @@ public class ReduceCandies : MainGameScript
 			// Spawned 2 units left of the first column so the slide to local x 0 brings it in from
 			// off-grid.
 			Vector3 pos = new Vector3( grid[ i ][ 0 ].transform.position.x - 2f , grid[ i ][ 0 ].transform.position.y , grid[ i ][ 0 ].transform.position.z );
-			GameObject currentCandy = (GameObject)Instantiate( candyPrefabs[ currentLevel ] , pos , Quaternion.identity );
+			GameObject currentCandy = Instantiate( candyPrefabs[ currentLevel ] , pos , Quaternion.identity );
 
 			CandyController c = currentCandy.GetComponent<CandyController>();
 			c.xCoord = i;
@@ -180,7 +180,7 @@ public class ReduceCandies : MainGameScript
 	{
 		// if the top row is full
 		// than reject generation
-		bool hasEmpty = true;
+		bool topRowFull = true;
 		// Row 0 of columns 1 and up is checked; column 0 is left out since the column generator
 		// refills it.
 		for( int i = 1 ; i < grid.cols ; i++ )
@@ -188,20 +188,20 @@ public class ReduceCandies : MainGameScript
 			{
 				// The flag is cleared as soon as one empty top cell is found, so generation
 				// continues; it stays true only when every checked top cell is filled.
-				hasEmpty = false;
+				topRowFull = false;
 				break;
 			}
 		
 		// exit
-		if( hasEmpty ) return;
+		if( topRowFull ) return;
 
 		// calc column
 		int yCol = 1;
 		int xRow = grid.rows - 1;
 		// The lower bound of 2 with the later minus 1 keeps column 0 from being chosen for a drop.
-		Randomizer r = new Randomizer( 2 , grid.cols , false );
+		Randomizer columnRandom = new Randomizer( 2 , grid.cols , false );
 		do{
-			yCol = r.getRandom() - 1;
+			yCol = columnRandom.getRandom() - 1;
 			// Loops until a column with space is found; the check above guarantees one of columns
 			// 1 and up has an empty top cell.
 			xRow = HasColumnSpace( yCol );
@@ -212,7 +212,7 @@ public class ReduceCandies : MainGameScript
 		// Starts 2 units above the top cell of the chosen column and falls to the lowest empty
 		// cell.
 		Vector3 pos = new Vector3( grid[ 0 ][ yCol ].transform.position.x , grid[ 0 ][ yCol ].transform.position.y + 2 , grid[ 0 ][ yCol ].transform.position.z );
-		GameObject currentCandy = (GameObject)Instantiate( candyPrefabs[ currentLevel ] , pos , Quaternion.identity );
+		GameObject currentCandy = Instantiate( candyPrefabs[ currentLevel ] , pos , Quaternion.identity );
 		
 		CandyController c = currentCandy.GetComponent<CandyController>();
 		c.xCoord = xRow;
@@ -237,16 +237,16 @@ public class ReduceCandies : MainGameScript
 	/// </summary>
 	int HasColumnSpace( int j )
 	{
-		int i = -1;
+		int emptyRow = -1;
 		for( int k = grid.rows - 1 ; k >= 0 ; k-- )
 		{
 			if( grid[ k ][ j ].transform.childCount == 0 )
 			{
-				i = k;
+				emptyRow = k;
 				break;
 			}	
 		}
-		return i;
+		return emptyRow;
 	}
 	
 	IEnumerator DestroyCandies( List<GameObject> candiesToDestroy , float waitTime )
@@ -259,19 +259,19 @@ public class ReduceCandies : MainGameScript
 	
 	bool IsEmptyColumn( int j )
 	{
-		bool _result = true;
+		bool isEmpty = true;
 		
 		// The column is empty when none of its cells holds a candy.
 		for( int i = 0 ; i < grid.rows ; i++ )
 		{
 			if( grid[ i ][ j ].transform.childCount > 0 )
 			{
-				_result = false;
+				isEmpty = false;
 				break;
 			}
 		}
 		
-		return _result;
+		return isEmpty;
 	}
 	
 	void CandyClicked( GameObject target , MouseEventType type )
@@ -329,7 +329,7 @@ public class ReduceCandies : MainGameScript
 					CancelInvoke();
 					Debug.Log("LEVEL 1 COMPLETE");
 					canClick = false;
-					(Instantiate( goodEffectPrefab , new Vector3(Level1BagTop.position.x, Level1BagTop.position.y - 5 , Level1BagTop.position.z  ), Quaternion.identity ) as ParticleSystemCleaner).ParticleSystemDone += GoodEffectDone;
+					Instantiate( goodEffectPrefab , new Vector3(Level1BagTop.position.x, Level1BagTop.position.y - 5 , Level1BagTop.position.z  ), Quaternion.identity ).ParticleSystemDone += GoodEffectDone;
 				}
 				else
 					EndGame();
@@ -419,10 +419,10 @@ public class ReduceCandies : MainGameScript
 		{
 			if( grid[ t.xCoord-1 ][ t.yCoord ].transform.childCount > 0 )
 			{
-				GameObject obj = grid[ t.xCoord-1 ][ t.yCoord ].transform.GetChild(0).gameObject;
-				if( !candiesToRemove.Contains( obj ) )
-					if( obj.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
-						CheckNeighbours( obj );
+				GameObject neighbour = grid[ t.xCoord-1 ][ t.yCoord ].transform.GetChild(0).gameObject;
+				if( !candiesToRemove.Contains( neighbour ) )
+					if( neighbour.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
+						CheckNeighbours( neighbour );
 			}
 		}
 		
@@ -431,10 +431,10 @@ public class ReduceCandies : MainGameScript
 		{
 			if( grid[ t.xCoord ][ t.yCoord+1 ].transform.childCount > 0 )
 			{
-				GameObject obj = grid[ t.xCoord ][ t.yCoord+1 ].transform.GetChild(0).gameObject;
-				if( !candiesToRemove.Contains( obj ) )
-					if( obj.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
-						CheckNeighbours( obj );
+				GameObject neighbour = grid[ t.xCoord ][ t.yCoord+1 ].transform.GetChild(0).gameObject;
+				if( !candiesToRemove.Contains( neighbour ) )
+					if( neighbour.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
+						CheckNeighbours( neighbour );
 			}
 		}
 			
@@ -443,10 +443,10 @@ public class ReduceCandies : MainGameScript
 		{
 			if( grid[ t.xCoord+1 ][ t.yCoord ].transform.childCount > 0 )
 			{
-				GameObject obj = grid[ t.xCoord+1 ][ t.yCoord ].transform.GetChild(0).gameObject;
-				if( !candiesToRemove.Contains( obj ) )
-					if( obj.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
-						CheckNeighbours( obj );
+				GameObject neighbour = grid[ t.xCoord+1 ][ t.yCoord ].transform.GetChild(0).gameObject;
+				if( !candiesToRemove.Contains( neighbour ) )
+					if( neighbour.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
+						CheckNeighbours( neighbour );
 			}
 		}
 		
@@ -455,10 +455,10 @@ public class ReduceCandies : MainGameScript
 		{
 			if( grid[ t.xCoord ][ t.yCoord-1 ].transform.childCount > 0 )
 			{
-				GameObject obj = grid[ t.xCoord ][ t.yCoord-1 ].transform.GetChild(0).gameObject;
-				if( !candiesToRemove.Contains( obj ) )
-					if( obj.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
-						CheckNeighbours( obj );
+				GameObject neighbour = grid[ t.xCoord ][ t.yCoord-1 ].transform.GetChild(0).gameObject;
+				if( !candiesToRemove.Contains( neighbour ) )
+					if( neighbour.GetComponent<ObjectSequence>().CurrentChildIndex == os.CurrentChildIndex )
+						CheckNeighbours( neighbour );
 			}
 		}
 	}
