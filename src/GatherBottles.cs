@@ -244,8 +244,8 @@ public class GatherBottles : MainGameScript
             {
                 rndWriting.randomRule.Reset();
             }
-            int wIndex = rndWriting.getRandom() - 1;
-            writing.GetComponent<ObjectSequence>().setCurrentChildIndex(wIndex);
+            int writingIndex = rndWriting.getRandom() - 1;
+            writing.GetComponent<ObjectSequence>().setCurrentChildIndex(writingIndex);
 
             // Every bottle in the level counts toward the win, so the level can only be completed
             // if every bottle gets a good symbol. rndWriting only draws from the good range.
@@ -263,13 +263,13 @@ public class GatherBottles : MainGameScript
         // level 0 fills up to 20% of the remaining free cells and later levels up to 50%. Example:
         // a 7x13 grid with 10 bottles gives 91-6-10=75 cells, so ceil(75*0.2)=15 obstacles on
         // level 0.
-        int numberOfObstacles = grid.rows * grid.cols - 6 - levels[currentLevel].elements.Length;
+        int freeCellCount = grid.rows * grid.cols - 6 - levels[currentLevel].elements.Length;
         float maxPercentage = 0.5f;
         if (currentLevel == 0)
         {
             maxPercentage = 0.2f;
         }
-        int maxRandomObstacles = Mathf.CeilToInt(numberOfObstacles * maxPercentage);
+        int maxRandomObstacles = Mathf.CeilToInt(freeCellCount * maxPercentage);
         int prefabIndex = 0;
         int x = 0;
         int y = 0;

@@ -372,15 +372,15 @@ public class MakeFruitJuice : MainGameScript
             fruits[fruitOrder[i]].GetComponent<ObjectSequence>().setCurrentChildIndex(rndLeguma.getRandom() - 1);
         }
 
-        int[] fruitOrder2 = new int[4];
+        int[] copyFruitOrder = new int[4];
 
-        for (int i = 0; i < fruitOrder2.Length; i++)
+        for (int i = 0; i < copyFruitOrder.Length; i++)
         {
-            fruitOrder2[i] = fruitRandom.getRandom() - 1;
+            copyFruitOrder[i] = fruitRandom.getRandom() - 1;
             //SEQUENCE
-            string fruit1 = fruits[fruitOrder[i]].GetComponent<ObjectSequence>().CurrentChild.name.Split('_')[0];
-            string fruit2 = "";
-            var sequence = fruits[fruitOrder2[i]].GetComponent<ObjectSequence>();
+            string originalFruitName = fruits[fruitOrder[i]].GetComponent<ObjectSequence>().CurrentChild.name.Split('_')[0];
+            string copyFruitName = "";
+            var sequence = fruits[copyFruitOrder[i]].GetComponent<ObjectSequence>();
             do
             {
 
@@ -390,8 +390,8 @@ public class MakeFruitJuice : MainGameScript
                     rndFruit.randomRule.Reset();
 
                 sequence.setCurrentChildIndex(rndFruit.getRandom() - 1);
-                fruit2 = sequence.CurrentChild.name.Split('_')[0];
-            } while (fruit1 != fruit2);
+                copyFruitName = sequence.CurrentChild.name.Split('_')[0];
+            } while (originalFruitName != copyFruitName);
         }
 
         // Picks any of the slots, so every shown fruit has a match elsewhere on screen.

@@ -124,9 +124,9 @@ public class PerfumeBottleGame : MainGameScript
                 {
                     // The loose copy keeps the original name because matching in
                     // assembledPieceClicked compares names.
-                    GameObject tmp = Instantiate(t.gameObject);
-                    tmp.name = t.gameObject.name;
-                    visiblePieces.Add(tmp);
+                    GameObject visiblePiece = Instantiate(t.gameObject);
+                    visiblePiece.name = t.gameObject.name;
+                    visiblePieces.Add(visiblePiece);
                     // The slot stays in place but invisible until its piece lands; doFly checks
                     // this flag to tell when a bottle is full.
                     t.gameObject.GetComponent<SpriteRenderer>().enabled = false;
@@ -143,9 +143,9 @@ public class PerfumeBottleGame : MainGameScript
                         goodPosition = checkRange(randomPos);
                     }
                     positions.Add(randomPos);
-                    tmp.transform.position = randomPos;
+                    visiblePiece.transform.position = randomPos;
                     t.gameObject.AddComponent<MouseEventSystem>().MouseEvent += assembledPieceClicked;
-                    tmp.AddComponent<SelectableMouseEvent>().MouseEvent += visiblePieceClicked;
+                    visiblePiece.AddComponent<SelectableMouseEvent>().MouseEvent += visiblePieceClicked;
                 }
             }
         }
@@ -270,13 +270,13 @@ public class PerfumeBottleGame : MainGameScript
             parent.transform.Find("bottle").GetComponent<SpriteRenderer>().enabled = true;
             completedBottles++;
             sManager.Play(goodFXClip);
-            ParticleSystemCleaner go = Instantiate(goodEffectPrefab, parent.transform.position, Quaternion.identity);
+            ParticleSystemCleaner goodEffect = Instantiate(goodEffectPrefab, parent.transform.position, Quaternion.identity);
             if(completedBottles == currentBottles.Length)
             {
                 Debug.Log("All bottles complete!");
                 canClick = false;
                 // The next round only starts after the celebration particles finish.
-                go.ParticleSystemDone += questionComplete;
+                goodEffect.ParticleSystemDone += questionComplete;
 
 
             }
