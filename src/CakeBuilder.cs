@@ -148,9 +148,8 @@ public class CakeBuilder : MainGameScript {
                 canClick = false;
 
                 sManager.Play(goodFXClip);
-                // currentCircleToClick was already lowered after the layer click, so the cream
-                // goes on the layer just placed at index currentCircleToClick - 1... here it still
-                // points one above; the cream sits on cakeCircles[currentCircleToClick - 1].
+                // currentCircleToClick still points at the layer just placed, so the cream goes at
+                // index currentCircleToClick - 1.
                 Instantiate(creamDownEffectPrefab, cakeCircles[currentCircleToClick - 1].transform.position, Quaternion.identity);
                 cakeCreams[currentCircleToClick - 1].setCurrentChildIndex(clickedIndex);
                 cakeCreams[currentCircleToClick - 1].gameObject.SetActive(true);

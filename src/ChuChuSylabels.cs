@@ -207,18 +207,18 @@ public class ChuChuSylabels : MainGameScript {
         {
             if (canClick)
             {
-                int full = 0;
+                int fullWagons = 0;
                 foreach (GameObject g in wagons)
                 {
                     // A wagon with three children counts as loaded; an empty one has two.
                     if (g.transform.childCount == 3)
                     {
-                        full++;
+                        fullWagons++;
                     }
                 }
                 // The holder's name is parsed as the expected syllable count, so holder names must
                 // be integers.
-                if (full == int.Parse(currentItemHolder.name))
+                if (fullWagons == int.Parse(currentItemHolder.name))
                 {
                     canClick = false;
                     sManager.Play(goodFXClip);
@@ -328,8 +328,8 @@ public class ChuChuSylabels : MainGameScript {
 
     private IEnumerator doFly(ObjectSequence crystal, GameObject wagon)
     {
-        Vector3 pos = new Vector3(wagon.transform.position.x, 4.32f, wagon.transform.position.z);
-        crystal.transform.DOMove(pos, 1).SetEase(Ease.Linear);
+        Vector3 abovePos = new Vector3(wagon.transform.position.x, 4.32f, wagon.transform.position.z);
+        crystal.transform.DOMove(abovePos, 1).SetEase(Ease.Linear);
         yield return new WaitForSeconds(1f);
         crystal.CurrentChild.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground1";
 
@@ -337,9 +337,9 @@ public class ChuChuSylabels : MainGameScript {
         // train.
         crystal.transform.parent = wagon.transform;
 
-        Vector3 pos2 = wagon.transform.position;
-        pos2.y += 0.6f;
-        crystal.transform.DOMove(pos2, 0.2f).SetEase(Ease.Linear);
+        Vector3 landingPos = wagon.transform.position;
+        landingPos.y += 0.6f;
+        crystal.transform.DOMove(landingPos, 0.2f).SetEase(Ease.Linear);
         yield return new WaitForSeconds(0.3f);
 
         canClick = true;
@@ -362,22 +362,22 @@ public class ChuChuSylabels : MainGameScript {
         {
             elementHolderRandom.randomRule.Reset();
         }
-        int num = elementHolderRandom.getRandom();
-        ObjectSequence os = elementHolders[num];
-        currentItemHolder = os;
-        Randomizer r = itemRandoms[num];
+        int holderIndex = elementHolderRandom.getRandom();
+        ObjectSequence holder = elementHolders[holderIndex];
+        currentItemHolder = holder;
+        Randomizer itemRandom = itemRandoms[holderIndex];
 
-        os.gameObject.SetActive(true);
+        holder.gameObject.SetActive(true);
 
-        if (!r.randomRule.hasNumbersLeft())
+        if (!itemRandom.randomRule.hasNumbersLeft())
         {
-            r.randomRule.Reset();
+            itemRandom.randomRule.Reset();
         }
-        os.setCurrentChildIndex(r.getRandom());
+        holder.setCurrentChildIndex(itemRandom.getRandom());
 
         
         //Playing the element sound
-        itemSound = allClips[num][r.randomRule.getLastBlock()];
+        itemSound = allClips[holderIndex][itemRandom.randomRule.getLastBlock()];
         itemSound.Play();
         
 

@@ -81,7 +81,7 @@ public class FindFlags : MainGameScript {
 
 	}
 	
-	IEnumerator GenerateFlags(int flagNumber){
+	IEnumerator GenerateFlags(int flagCount){
 
 		yield return new WaitForSeconds(0.5f);
 
@@ -90,11 +90,11 @@ public class FindFlags : MainGameScript {
 		// Flag faces 1 to 30; the -1 below turns them into child indices 0 to 29.
 		rndFlag = new Randomizer(1,30);
 
-		for (int i = 0; i < flagNumber; i++)
+		for (int i = 0; i < flagCount; i++)
 		{
 			GameObject newFlag = Instantiate(flagPrefab,Vector3.zero,Quaternion.identity);
 			newFlag.GetComponent<ObjectSequence>().setCurrentChildIndex(rndFlag.getRandom()-1);
-			newFlag.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(BadFlagClicked);
+			newFlag.GetOrAddComponent<MouseEventSystem>().MouseEvent += BadFlagClicked;
 			Vector3 newPos = flagPositions[currentFlagPositionsIndex].elements[i].transform.position;
 	
 			newFlag.transform.DOMove(newPos,0.2f).SetEase(Ease.Linear);
@@ -142,7 +142,7 @@ public class FindFlags : MainGameScript {
 			if(index == goodFlagIndex){
 				goodFlag = Instantiate(flagPrefab,Vector3.zero,Quaternion.identity);
 				goodFlag.GetComponent<ObjectSequence>().setCurrentChildIndex(rndFlag.getRandom()-1);
-				goodFlag.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(GoodFlagClicked);
+				goodFlag.GetOrAddComponent<MouseEventSystem>().MouseEvent += GoodFlagClicked;
 				Vector3 goodFlagPos = flagPositions[currentFlagPositionsIndex].elements[goodFlagIndex].transform.position;
 	
 				goodFlag.transform.DOMove(goodFlagPos,0.2f).SetEase(Ease.Linear);
@@ -151,15 +151,15 @@ public class FindFlags : MainGameScript {
 			}
 
 
-			int index2 = i;
+			int slotIndex = i;
 			if(index >= goodFlagIndex)
-				index2 ++;
+				slotIndex ++;
 
 			// Reactivated flags restart from (1, 1, 1), not from where they were hidden.
 			flags[i].transform.position = Vector3.one;
 			flags[i].SetActive(true);
 
-			Vector3 newPos = flagPositions[currentFlagPositionsIndex].elements[index2].transform.position;
+			Vector3 newPos = flagPositions[currentFlagPositionsIndex].elements[slotIndex].transform.position;
 
 			flags[i].transform.DOMove(newPos,0.2f).SetEase(Ease.Linear);
 			sManager.Play(moveFXClip);
@@ -175,7 +175,7 @@ public class FindFlags : MainGameScript {
 			Debug.Log("GOOD CLICK");
 			sManager.Play(goodFXClip);
 			canClick = false;
-			Instantiate(goodEffectPrefab,target.transform.position,Quaternion.identity).ParticleSystemDone+=new ParticleSystemEvent.ParticlySystemDoneDelegate(GoodEffectDone);
+			Instantiate(goodEffectPrefab,target.transform.position,Quaternion.identity).ParticleSystemDone+=GoodEffectDone;
 		}
 	}
 
@@ -216,34 +216,34 @@ public class FindFlags : MainGameScript {
 	/// Picks a random point at least 2 units from every flag on screen, retrying until one fits.
 	/// </summary>
 	Vector3 GetFlagCoords(){
-		Vector3 origin = Vector3.zero;
-		bool found = false;
+		Vector3 point = Vector3.zero;
+		bool tooClose = false;
 		do{
-			origin = new Vector3(Random.Range(-2.6f,3.14f),Random.Range(-3.84f,3.27f),0);
-			found = false;
+			point = new Vector3(Random.Range(-2.6f,3.14f),Random.Range(-3.84f,3.27f),0);
+			tooClose = false;
 
 			foreach (GameObject item in flags)
 			{
-				Vector3 diff = item.transform.position - origin;
+				Vector3 diff = item.transform.position - point;
 
 				if(diff.sqrMagnitude < 4){
-					found = true;
+					tooClose = true;
 					break;
 				}
 			}
-			if(!found && goodFlag != null){
-				Vector3 diff = goodFlag.transform.position - origin;
+			if(!tooClose && goodFlag != null){
+				Vector3 diff = goodFlag.transform.position - point;
 
 				if(diff.sqrMagnitude < 4){
-					found = true;
+					tooClose = true;
 				}
 			}
 
-		}while(found);
+		}while(tooClose);
 
 		
 
-		return origin;
+		return point;
 
 	}
 }
