@@ -47,9 +47,9 @@ public class HorikSoundWave : MonoBehaviour
 				percent = 100f;
 			}
 
-			float alphaPercent = percent * originalAlpha[ii] / 100f;
+			float alpha = percent * originalAlpha[ii] / 100f;
 			Color color = waves[ii].color;
-			color.a = alphaPercent;
+			color.a = alpha;
 			waves[ii].color = color;
 		}
 	}
@@ -83,9 +83,9 @@ public class HorikSoundWave : MonoBehaviour
 				percent = 100f;
 			}
 
-			float alphaPercent = percent * originalAlpha[ii] / 100f;
+			float alpha = percent * originalAlpha[ii] / 100f;
 			Color color = waves[ii].color;
-			color.a = alphaPercent;
+			color.a = alpha;
 			waves[ii].color = color;
 		}
 	}

@@ -7,7 +7,6 @@ using EduUtils.Visual;
 using EduUtils.Sound;
 
 using DG.Tweening;
-using UnityEngine.Events;
 
 /// <summary>
 /// Climbing game: each tap moves the character across one rope and drops it to the next, two target
@@ -87,7 +86,7 @@ public class MountainGame : MainGameScript {
 		birdSpawnRandom = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(birdSpawnPoints);
 		birdRandom = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(birdPrefabs);
 
-		character.AddComponent<ColliderEventSystem>().TriggerEntered += new EduUtils.Events.ColliderEventSystem.ColliderDelegate(Rock_TriggerEntered);
+		character.AddComponent<ColliderEventSystem>().TriggerEntered += Rock_TriggerEntered;
 	}
 
 	void spawnRock(){
@@ -96,7 +95,7 @@ public class MountainGame : MainGameScript {
 		// The target point shares the spawn point's index, read back from the randomizer's last
 		// pick, so each rock flies along a fixed lane.
 		rock.DoMove(targetPoints[rockSpawnRandom.randomRule.getLastBlock()].position,rockFlySpeed);
-		rock.ObstacleMoveDone += new UnityAction<MountainObstacle>(obstacleDone);
+		rock.ObstacleMoveDone += obstacleDone;
 		currentObstacles.Add(rock);
 		sManager.Play(rockFXClip);
 	}
@@ -107,7 +106,7 @@ public class MountainGame : MainGameScript {
 		MountainObstacle bird = Instantiate(birdPrefabs[birdRandom.getRandom()],birdSpawnPoints[randomIndex].position,Quaternion.identity);
 		
 		bird.DoMove(birdTargetPoints[randomIndex].position, birdFlySpeed );
-		bird.ObstacleMoveDone += new UnityAction<MountainObstacle>(obstacleDone);
+		bird.ObstacleMoveDone += obstacleDone;
 		currentObstacles.Add(bird);
 		sManager.Play(wingsFXClip);
 	}
@@ -129,10 +128,10 @@ public class MountainGame : MainGameScript {
 			endGameBad();
 	}
 
-	void obstacleDone(MountainObstacle target){
+	void obstacleDone(MountainObstacle obstacle){
 		// Called just before the obstacle destroys itself, so cleanUp never reaches a destroyed
 		// obstacle.
-		currentObstacles.Remove(target);
+		currentObstacles.Remove(obstacle);
 	}
 	void Update () {
 		Vector3 followingOrigin = followingCamera.transform.position;
@@ -192,11 +191,11 @@ public class MountainGame : MainGameScript {
 		CancelInvoke();
 		character.transform.DOKill();
 
-		foreach (var item in currentObstacles)
+		foreach (var obstacle in currentObstacles)
 		{
 			// Killing the tween skips its OnComplete, so these obstacles are not destroyed and
 			// stay in the list.
-			item.killTween();
+			obstacle.killTween();
 		}
 		
 	}

@@ -8,7 +8,7 @@ public class RandomEffect : MonoBehaviour {
 
 	public ParticleSystem [] effects;
 	public float intervarlBetweenEffects = 1;
-	float lastEffect;
+	float lastEffectTime;
 	Randomizer effectRandom;
 
 	void Awake() {
@@ -19,18 +19,18 @@ public class RandomEffect : MonoBehaviour {
 
 		// The randomizer yields 1 to effects.Length, hence the -1 when indexing.
 		effectRandom = new Randomizer(1,effects.Length);
-		lastEffect = Time.time;
+		lastEffectTime = Time.time;
 	}
 
 	void Update () {
-		if(lastEffect + intervarlBetweenEffects < Time.time){
+		if(lastEffectTime + intervarlBetweenEffects < Time.time){
 			// All effects are stopped first so only the new pick plays.
 			foreach (ParticleSystem p in effects)
 			{
 				p.Stop();
 			}
 
-			lastEffect = Time.time;
+			lastEffectTime = Time.time;
 
 			effects[effectRandom.getRandom(true)-1].Play();
 		}

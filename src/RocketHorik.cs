@@ -7,7 +7,6 @@ using EduUtils.Visual;
 using EduUtils.Sound;
 
 using DG.Tweening;
-using UnityEngine.Events;
 
 /// <summary>
 /// Rocket game: power-ups add jumps, reaching "final" wins, any other collision loses.
@@ -54,8 +53,8 @@ public class RocketHorik : RocketChar {
 
 		animator = gameObject.GetComponent<Animator>();
 
-		RocketCharTriggered += new UnityAction<RocketChar, Collider2D>(RocketHorik_RocketCharTriggered);
-		RocketCharHit += new UnityAction<RocketChar, Collider2D, Collision2D>(RocketHorik_RocketCharHit);
+		RocketCharTriggered += RocketHorik_RocketCharTriggered;
+		RocketCharHit += RocketHorik_RocketCharHit;
 	}
 
 	void RocketHorik_RocketCharHit (RocketChar targetChar, Collider2D targetCollider, Collision2D colision)
