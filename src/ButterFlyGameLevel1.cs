@@ -145,7 +145,7 @@ public class ButterFlyGameLevel1 : MonoBehaviour
 
     void OnEnable()
     {
-        bool repeat = false;
+        bool shuffleAccepted = false;
 
         goods = 0;
 
@@ -155,9 +155,9 @@ public class ButterFlyGameLevel1 : MonoBehaviour
             stagesSelectable[i].Selectable = true;
         }
 
-        while (!repeat)
+        while (!shuffleAccepted)
         {
-            repeat = true;
+            shuffleAccepted = true;
 
             // Built from the children list, so draws are 0-based child indices with no repeats.
             Randomizer rnd = new Randomizer(stages[0].children);
@@ -170,17 +170,17 @@ public class ButterFlyGameLevel1 : MonoBehaviour
                 stagesSelectable[i].selected = false;
             }
 
-            int counter = 0;
+            int stagesAtOwnIndex = 0;
 
             for (int i = 0; i < stages.Length; i++)
             {
                 if (stages[i].CurrentChildIndex == i)
-                    counter++;
+                    stagesAtOwnIndex++;
             }
 
-            // Reshuffles until more than two stages already sit at their own index.
-            if (counter > 2)
-                repeat = false;
+            // Reshuffles while more than two stages already sit at their own index.
+            if (stagesAtOwnIndex > 2)
+                shuffleAccepted = false;
         }
 
         canClick = true;

@@ -34,15 +34,15 @@ public class ButterFlyGameLevel2 : MonoBehaviour
         setRandom = new Randomizer(sets);
         putQ();
 
-        foreach (var p in clickableBlobs)
+        foreach (var blob in clickableBlobs)
         {
             // Hooks only the child shown at start, child 0, the uncoloured blob.
-            p.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += blobClicked;
+            blob.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += blobClicked;
         }
 
-        foreach (var p in paints)
+        foreach (var paint in paints)
         {
-            p.gameObject.AddComponent<PaintMouseEvent>().MouseEvent += paintClick;
+            paint.gameObject.AddComponent<PaintMouseEvent>().MouseEvent += paintClick;
         }
     }
 
@@ -50,9 +50,9 @@ public class ButterFlyGameLevel2 : MonoBehaviour
     {
         if (type == MouseEventType.MouseUp && canClick)
         {
-            foreach (var p in paints)
+            foreach (var paint in paints)
             {
-                p.selected = false;
+                paint.selected = false;
             }
 
             mainScript.sManager.Play(mainScript.clickFXClip);
@@ -74,20 +74,20 @@ public class ButterFlyGameLevel2 : MonoBehaviour
     {
         if (type == MouseEventType.MouseUp && canClick && lastSelected != null)
         {
-            ObjectSequence targetOS = targetGO.transform.parent.gameObject.GetComponent<ObjectSequence>();
+            ObjectSequence blobSequence = targetGO.transform.parent.gameObject.GetComponent<ObjectSequence>();
             // Child index is the last drawn set plus one, since child 0 is the uncoloured state.
-            if (lastSelected.name == targetOS.children[setRandom.randomRule.getLastBlock() + 1].name)
+            if (lastSelected.name == blobSequence.children[setRandom.randomRule.getLastBlock() + 1].name)
             {
                 Debug.Log("Good click");
                 mainScript.sManager.Play(mainScript.fillFXClip);
-                targetOS.setCurrentChildIndex(setRandom.randomRule.getLastBlock() + 1);
+                blobSequence.setCurrentChildIndex(setRandom.randomRule.getLastBlock() + 1);
 
                 bool allBlobsColored = true;
 
-                foreach (var p in clickableBlobs)
+                foreach (var blob in clickableBlobs)
                 {
                     // Finishes only when no blob is left at child 0.
-                    if (p.CurrentChildIndex == 0)
+                    if (blob.CurrentChildIndex == 0)
                         allBlobsColored = false;
                 }
 
@@ -110,19 +110,19 @@ public class ButterFlyGameLevel2 : MonoBehaviour
 
     void putQ()
     {
-        foreach (var p in clickableBlobs)
+        foreach (var blob in clickableBlobs)
         {
-            p.setCurrentChildIndex(0);
+            blob.setCurrentChildIndex(0);
         }
 
-        foreach (var p in sets)
+        foreach (var set in sets)
         {
-            p.SetActive(false);
+            set.SetActive(false);
         }
 
-        foreach (var p in paints)
+        foreach (var paint in paints)
         {
-            p.selected = false;
+            paint.selected = false;
         }
         // Picks the set without repeats; the level starts only once, from Start.
         sets[setRandom.getRandom()].SetActive(true);

@@ -50,9 +50,9 @@ public class FeedPandas : MainGameScript {
 
 		sManager.Play(bgClip).loop = true;
 
-		foreach (var item in pandas)
+		foreach (var panda in pandas)
 		{
-			item.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(PandaClicked);
+			panda.GetOrAddComponent<MouseEventSystem>().MouseEvent += PandaClicked;
 		}
 
 		PutQ();
@@ -64,20 +64,20 @@ public class FeedPandas : MainGameScript {
 			// Slots are emptied from the top down, so they act as a stack.
 			collectedBamboos[currentCollectedBambooIndex].setCurrentChildIndex(0);
 			currentCollectedBambooIndex--;
-			int index = System.Array.IndexOf(pandas,target);
+			int pandaIndex = System.Array.IndexOf(pandas,target);
 
 			sManager.Play(goodFXClip);
 			// Relies on lifeBars being ordered the same as pandas.
-			lifeBars[index].GetComponent<LifeBarController>().ResetLifeToFull();
+			lifeBars[pandaIndex].GetComponent<LifeBarController>().ResetLifeToFull();
 			
 			score ++;
 			// The game is won on the 21st feeding.
 			if(score > 20){
 				CancelInvoke();
 
-				foreach (Transform item in lifeBars)
+				foreach (Transform lifeBar in lifeBars)
 				{
-					item.GetComponent<LifeBarController>().StopGettingHungry();
+					lifeBar.GetComponent<LifeBarController>().StopGettingHungry();
 				}
 
 				// Kills every DOTween tween in the scene, including bamboo still drifting.
@@ -98,7 +98,7 @@ public class FeedPandas : MainGameScript {
 	
 	void SpawnBamboo(){
 		GameObject bamboo = Instantiate(bambooPrefab,bambooSpawnPoint.position,Quaternion.identity);
-		bamboo.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(BambooClicked);
+		bamboo.GetOrAddComponent<MouseEventSystem>().MouseEvent += BambooClicked;
 		// The random rotation is only visual; the motion below is along x.
 		bamboo.transform.Rotate(new Vector3(0,0,Random.Range(0f,360f)));
 		// Drifts to x 9 over 10 seconds, then disappears if never clicked.

@@ -77,7 +77,7 @@ public class FlowerPetalGame : MainGameScript
     /// <summary>
     /// Called when a petal flies past without being caught, so one life is lost.
     /// </summary>
-    private void petalControler_PetalShootDone(GameObject arg0)
+    private void petalControler_PetalShootDone(GameObject petal)
     {
         if(lifeHUD.decreaseLifes() > 0)
         {
@@ -103,8 +103,8 @@ public class FlowerPetalGame : MainGameScript
         // The hit effect is skipped for the last petal, because the end-of-round flow takes over.
         if(petalRandom.randomRule.hasNumbersLeft())
         {
-            GameObject go = Instantiate(bagHitEffectPrefab, bagControler.gameObject.transform.GetChild(0).position, Quaternion.identity);
-            go.transform.parent = bagControler.gameObject.transform.GetChild(0);
+            GameObject hitEffect = Instantiate(bagHitEffectPrefab, bagControler.gameObject.transform.GetChild(0).position, Quaternion.identity);
+            hitEffect.transform.parent = bagControler.gameObject.transform.GetChild(0);
         }
         shootRandomPetal();
     }
@@ -138,9 +138,9 @@ public class FlowerPetalGame : MainGameScript
     private void goodEndTweenDone()
     {
         sManager.Play(goodFXClip);
-        ParticleSystemCleaner go = Instantiate(endGameEffect, bagControler.gameObject.transform.GetChild(0).position, Quaternion.identity);
-        go.transform.parent = bagControler.gameObject.transform.GetChild(0);
-        go.ParticleSystemDone += endEffectDone;
+        ParticleSystemCleaner endEffect = Instantiate(endGameEffect, bagControler.gameObject.transform.GetChild(0).position, Quaternion.identity);
+        endEffect.transform.parent = bagControler.gameObject.transform.GetChild(0);
+        endEffect.ParticleSystemDone += endEffectDone;
     }
 
     private void endEffectDone(ParticleSystemEvent target)

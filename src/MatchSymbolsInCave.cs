@@ -146,9 +146,9 @@ public class MatchSymbolsInCave : MainGameScript
                 // mistake.
                 if (target != firstRockClicked)
                 {
-                    int firstRockIndex = GetSymbolIndex(firstRockClicked.transform);
-                    int rockIndex = GetSymbolIndex(target.transform);
-                    if (firstRockIndex != -1 && rockIndex != -1 && firstRockIndex == rockIndex)
+                    int firstSymbolIndex = GetSymbolIndex(firstRockClicked.transform);
+                    int secondSymbolIndex = GetSymbolIndex(target.transform);
+                    if (firstSymbolIndex != -1 && secondSymbolIndex != -1 && firstSymbolIndex == secondSymbolIndex)
                     {
                         Debug.Log("GOOD CLICK");
                         sManager.Play(goodFXClip);
@@ -191,11 +191,11 @@ public class MatchSymbolsInCave : MainGameScript
     private int GetSymbolIndex(Transform target)
     {
         int index = -1;
-        foreach (Transform transform in target)
+        foreach (Transform child in target)
         {
-            if (transform.name.Contains("symbols"))
+            if (child.name.Contains("symbols"))
             {
-                index = (int)transform.gameObject.GetComponent<ObjectSequence>().CurrentChildIndex;
+                index = (int)child.gameObject.GetComponent<ObjectSequence>().CurrentChildIndex;
                 break;
             }
         }

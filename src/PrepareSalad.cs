@@ -56,7 +56,6 @@ public class PrepareSalad : MainGameScript {
         bgClip = sManager.addSound(bg, "BACKGROUND");
         goodFXClip = sManager.addSound(goodFX, "SFX");
         badFXClip = sManager.addSound(badFX, "SFX");
-        saladClips = new SoundClip[saladSounds.Length];
         // Voice clips are matched to salads by index, so saladSounds must follow the salads order.
         saladClips = sManager.addSounds(saladSounds, sManager.getLayerByName("VOICE")).ToArray();
         sManager.getLayerByName("BACKGROUND").Volume = 0.126f;
@@ -76,8 +75,8 @@ public class PrepareSalad : MainGameScript {
             // The needed ingredient's child index comes from the number before the first
             // underscore in the empty slot's name, for example "3_tomato" gives 3; int.Parse
             // throws if that part is not a number.
-            var currentIndex = int.Parse(emptyItems[currentSalad].elements[currentEmptyItem].name.Split('_')[0]);
-            if(target.GetComponent<ObjectSequence>().CurrentChildIndex == currentIndex){
+            var neededItemIndex = int.Parse(emptyItems[currentSalad].elements[currentEmptyItem].name.Split('_')[0]);
+            if(target.GetComponent<ObjectSequence>().CurrentChildIndex == neededItemIndex){
                 Debug.Log("GOOD CLICK");
                 sManager.Play(goodFXClip);
                 // A correct pick lets again any item that was wrong for the previous slot.

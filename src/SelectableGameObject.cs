@@ -31,8 +31,6 @@ public class SelectableGameObject : MonoBehaviour
     /// If an ObjectSequence is attached, its current child is used as the target. Otherwise the
     /// target defaults to this object.
     /// </summary>
-    [HideInInspector]
-    [SerializeField]
     void Awake()
     {
         ObjectSequence attachedSequence = gameObject.GetComponent<ObjectSequence>();
@@ -112,10 +110,10 @@ public class SelectableGameObject : MonoBehaviour
                     // sorting order behind it, so it shows as a colored outline.
                     selectionGameObject = Instantiate(target,target.transform.position,target.transform.rotation);
                     selectionGameObject.name = "SelectionGameObject";
-                    SelectableGameObject tmpO = selectionGameObject.GetComponent<SelectableGameObject>();
+                    SelectableGameObject cloneSelectable = selectionGameObject.GetComponent<SelectableGameObject>();
                     // The clone's own SelectableGameObject is removed so it cannot spawn
                     // highlights of its own.
-                    doDestroy(tmpO);
+                    doDestroy(cloneSelectable);
                     SpriteRenderer selectionRenderer = selectionGameObject.GetComponent<SpriteRenderer>();
                     SpriteRenderer targetRenderer = target.GetComponent<SpriteRenderer>();
                     selectionRenderer.sortingLayerID = targetRenderer.sortingLayerID;
