@@ -20,6 +20,7 @@ public class SelectableGameObject : MonoBehaviour
     private GameObject oldTarget;
     private bool oldSelectedValue;
 
+    [HideInInspector]
     [SerializeField]
     private GameObject selectionGameObject;
 
